@@ -1,0 +1,55 @@
+using UnityEngine;
+using UnityEngine.Serialization;
+
+namespace NorsaRa.AvaAndTrix
+{
+    /// <summary>
+    /// Holds at most one item. Its own sprite acts as the placeholder, shown while the slot is
+    /// empty or while its item is being dragged.
+    /// </summary>
+    public class ExperimentSlot : MonoBehaviour
+    {
+        public int sortingOrder;
+        [FormerlySerializedAs("CurrentItem")] [SerializeField] private GameObject _currentItem;
+    
+        private SpriteRenderer Spriteren;
+        void Awake()
+        {
+            Spriteren = GetComponent<SpriteRenderer>();
+        }
+        
+        void Start()
+        {
+            if (_currentItem)
+            {
+                // Snaps an item assigned in the inspector onto the slot when the scene starts.
+                _currentItem.transform.position = transform.position;
+            }
+        }
+        
+        void OnDrawGizmos()
+        {
+            Gizmos.color = Color.yellow;
+            Gizmos.DrawSphere(transform.position, 0.2f);
+        }
+        
+        public void SetItem(GameObject item)
+        {
+            _currentItem = item;
+            Spriteren.enabled = _currentItem == null;
+        }
+        
+        public void SetShadow(bool show)
+        {
+            // This sets the sprite directly. The next SetItem call sets it again based on whether
+            // the slot is empty.
+            Spriteren.enabled = show;
+        }
+        
+        public GameObject GetItem()
+        {
+            return _currentItem;
+        }
+        
+    }
+}
