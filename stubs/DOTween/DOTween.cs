@@ -1,0 +1,137 @@
+// Replacement for DOTween (namespace DG.Tweening): tweens that really change their target over
+// frames in scaled time, with ease, delay, loops, completion callbacks and Kill. Start values are
+// read when the delay ends, as DOTween does; a tween whose target is destroyed is dropped.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public delegate void TweenCallback();
+
+    public enum Ease
+    {
+        Unset,
+        Linear,
+        InOutSine,
+        InOutCubic,
+        OutBack
+    }
+
+    public class Tween
+    {
+        internal UnityEngine.Object target;
+        internal float duration, delay, elapsed, overshoot = 1.70158f;
+        internal Ease ease;
+        internal int loops = 1, loopsDone;
+        internal bool begun, killed;
+        internal TweenCallback onComplete;
+        internal Action begin;
+        internal Action<float> apply;
+
+        internal float Eased(float t)
+        {
+            switch (ease)
+            {
+                case Ease.Linear: return t;
+                case Ease.InOutSine: return -(Mathf.Cos(Mathf.PI * t) - 1) / 2;
+                case Ease.InOutCubic: return t < 0.5f ? 4 * t * t * t : 1 - Mathf.Pow(-2 * t + 2, 3) / 2;
+                case Ease.OutBack: return 1 + (overshoot + 1) * Mathf.Pow(t - 1, 3) + overshoot * Mathf.Pow(t - 1, 2);
+                default: return 1 - (1 - t) * (1 - t);
+            }
+        }
+    }
+
+    public class Tweener : Tween { }
+
+    public static class TweenRunner
+    {
+        private static List<Tween> _tweens = new List<Tween>();
+
+        static TweenRunner()
+        {
+            Engine.FrameUpdate += Update;
+        }
+
+        internal static void Clear() => _tweens = new List<Tween>();
+
+        internal static Tweener Add(UnityEngine.Object target, float duration, Action begin, Action<float> apply)
+        {
+            var t = new Tweener { target = target, duration = duration, begin = begin, apply = apply };
+            _tweens.Add(t);
+            return t;
+        }
+
+        private static void Update()
+        {
+            foreach (var t in _tweens.ToList())
+            {
+                if (!t.killed && !t.target) t.killed = true;
+                if (t.killed) continue;
+                t.elapsed += Time.deltaTime;
+                if (t.elapsed < t.delay) continue;
+                if (!t.begun)
+                {
+                    t.begun = true;
+                    t.begin?.Invoke();
+                }
+                float p = t.duration <= 0 ? 1 : (t.elapsed - t.delay) / t.duration;
+                if (p < 1)
+                {
+                    t.apply(t.Eased(p));
+                    continue;
+                }
+                t.apply(t.Eased(1));
+                if (t.loops < 0 || ++t.loopsDone < t.loops)
+                {
+                    t.elapsed = t.delay;
+                    continue;
+                }
+                t.killed = true;
+                t.onComplete?.Invoke();
+            }
+            _tweens.RemoveAll(t => t.killed);
+        }
+    }
+
+    public static class ShortcutExtensions
+    {
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            Vector3 start = default;
+            return TweenRunner.Add(target, duration, () => start = target.position,
+                t => target.position = Vector3.LerpUnclamped(start, endValue, t));
+        }
+
+        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
+        {
+            Vector3 start = default;
+            return TweenRunner.Add(target, duration, () => start = target.localScale,
+                t => target.localScale = Vector3.LerpUnclamped(start, endValue, t));
+        }
+    }
+
+    public static class TweenSettingsExtensions
+    {
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        {
+            t.ease = ease;
+            return t;
+        }
+
+        /// <summary>The amplitude is the overshoot of Back eases.</summary>
+        public static T SetEase<T>(this T t, Ease ease, float amplitude, float period) where T : Tween
+        {
+            t.ease = ease;
+            t.overshoot = amplitude;
+            return t;
+        }
+
+        public static T SetDelay<T>(this T t, float delay) where T : Tween
+        {
+            t.delay = delay;
+            return t;
+        }
+    }
+}
