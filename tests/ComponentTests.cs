@@ -150,7 +150,7 @@ public class ComponentTests : EngineTest
             var asset = create.Invoke(null, null);
             var rows = (System.Array)sheet.GetField("dataArray").GetValue(asset);
             Assert.NotNull(rows);
-            Assert.Equal(0, rows.Length);
+            Assert.Empty(rows);
             var row = System.Activator.CreateInstance(rows.GetType().GetElementType());
             foreach (var property in row.GetType().GetProperties())
             {

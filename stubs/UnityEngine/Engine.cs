@@ -383,6 +383,7 @@ namespace UnityEngine
 
         internal static void Step()
         {
+            WWW.WaitForRequests();
             Time.Advance();
             Frame++;
             InFrame = true;
