@@ -141,6 +141,15 @@ public class ComponentTests : EngineTest
     }
 
     [Fact]
+    public void RotateTurnsItsDegreesPerSecond()
+    {
+        Transform spinner = null;
+        Load(() => spinner = new GameObject("Spinner").Add<RalviTra.IxneRia.UI.UIRotate>("_angle", new Vector3(0, 0, 90)).transform);
+        Host.Run(0.5f);
+        Assert.Equal(45f, spinner.localEulerAngles.z, 1);
+    }
+
+    [Fact]
     public void SpreadsheetAssetsStartEmptyAndRowsKeepTheirValues()
     {
         foreach (var sheet in new[] { typeof(Dialogen), typeof(Dialogen_1), typeof(Dialogen_2), typeof(Donder), typeof(Donder_1),

@@ -61,6 +61,9 @@ namespace UnityEngine
             return null;
         }
 
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            Engine.Objects.ToList().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<T>()).ToArray();
+
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, null, null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, null, null);

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's WWW and WWWForm: real HTTP requests with HttpClient, started in
 // the constructor as Unity does. UNITY_WWW_REDIRECT ("from=to;from=to") sends a URL that starts
 // with a listed prefix to another address, so a fixed server address can point at this machine.
-// A frame waits for the requests under way, so each answer arrives within one frame of game time.
+// A frame waits for the requests under way, and every answer takes 0.1 s of game time, so runs
+// repeat exactly.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,7 +42,9 @@ namespace UnityEngine
     {
         private static readonly HttpClient Client = new HttpClient();
         private static readonly List<Task> UnderWay = new List<Task>();
+        private const float Latency = 0.1f;
         private readonly Task _task;
+        private readonly float _sent = Time.realtimeSinceStartup;
         private byte[] _bytes = new byte[0];
         private string _error;
         private readonly Dictionary<string, string> _headers = new Dictionary<string, string>();
@@ -97,13 +100,15 @@ namespace UnityEngine
 
         public string url { get; }
 
-        public bool isDone => _task.IsCompleted;
+        public bool isDone => _task.IsCompleted && Time.realtimeSinceStartup >= _sent + Latency - 1e-5f;
 
         public string error => isDone ? _error : null;
 
         public byte[] bytes => isDone ? _bytes : new byte[0];
 
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
+
+        public AssetBundle assetBundle => isDone && _error == null ? AssetBundle.FromBytes(_bytes) : null;
 
         public Dictionary<string, string> responseHeaders => isDone ? _headers : new Dictionary<string, string>();
 

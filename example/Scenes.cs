@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>The scenes of the build, registered with the host by name.</summary>
+public static class Scenes
+{
+    public static void RegisterAll()
+    {
+        Host.RegisterScene(MainMenuScene.Name, MainMenuScene.Build);
+    }
+}
