@@ -56,6 +56,12 @@ public static class Program
             case "click":
                 Click(string.Join(" ", parts.Skip(1)));
                 break;
+            case "scan":
+                // The card is held up for one frame, then taken away.
+                Host.CameraFrame(QrFrame(parts.Length > 2 ? parts[1] + " " + parts[2] : parts[1], out int width, out int height), width, height);
+                Host.Step();
+                Host.CameraFrame(new Color32[16 * 16], 16, 16);
+                break;
             case "type":
                 var field = Find(parts[1])?.GetComponent<InputField>();
                 if (field != null) field.text = parts.Length > 2 ? parts[2] : string.Empty;
@@ -66,6 +72,23 @@ public static class Program
         }
         Host.Run(0.5f);
         return true;
+    }
+
+    /// <summary>A camera frame showing a QR code of the text.</summary>
+    public static Color32[] QrFrame(string text, out int width, out int height)
+    {
+        var writer = new ZXing.BarcodeWriterPixelData
+        {
+            Format = ZXing.BarcodeFormat.QR_CODE,
+            Options = new ZXing.Common.EncodingOptions { Width = 240, Height = 240, Margin = 2 }
+        };
+        var image = writer.Write(text);
+        width = image.Width;
+        height = image.Height;
+        var pixels = new Color32[width * height];
+        for (int i = 0; i < pixels.Length; i++)
+            pixels[i] = new Color32(image.Pixels[i * 4 + 2], image.Pixels[i * 4 + 1], image.Pixels[i * 4], image.Pixels[i * 4 + 3]);
+        return pixels;
     }
 
     private static GameObject Find(string name)

@@ -76,6 +76,34 @@ public class LauncherTests : LauncherTest
     }
 
     [Fact]
+    public void ScannedCodeIsCheckedOnceAtATimeAndAFrameWithoutACodeIsIgnored()
+    {
+        Assert.True(Click("CodeChoice.QR"));
+        Host.Run(0.5f);
+        Assert.True(Shown("ScanQRView"));
+        var blank = Enumerable.Repeat(new Color32(255, 255, 255, 255), 64 * 64).ToArray();
+        Host.CameraFrame(blank, 64, 64);
+        Host.Run(0.5f);
+        Assert.DoesNotContain(Server.Requests, r => r.Contains("activateKey"));
+
+        Host.CameraFrame(Program.QrFrame("SCAN-KEY-7", out int width, out int height), width, height);
+        Host.Step();
+        Assert.True(Shown("LoadingScreen"));
+        Assert.True(Host.RunUntil(() => Shown("WrongCodeView"), 1f));
+        Assert.Single(Server.Requests, r => r.Contains("method=Profiles.activateKey") && r.Contains("key=SCAN-KEY-7"));
+        Host.CameraFrame(blank, 64, 64);
+        Host.Run(0.5f);
+        Assert.False(Shown("LoadingScreen"));
+
+        Assert.True(Click("ScanQR.Back"));
+        Host.Run(0.5f);
+        Assert.False(Shown("ScanQRView"));
+        Host.CameraFrame(Program.QrFrame("SCAN-KEY-8", out width, out height), width, height);
+        Host.Run(0.5f);
+        Assert.DoesNotContain(Server.Requests, r => r.Contains("key=SCAN-KEY-8"));
+    }
+
+    [Fact]
     public void EpisodeInfoShowsOnlyThatEpisodeAndDucksTheThemeWhileItsAudioPlays()
     {
         Unlock("episode4");

@@ -169,3 +169,14 @@ namespace UnityEngine
             maxExclusive <= minInclusive ? minInclusive : source.Next(minInclusive, maxExclusive);
     }
 }
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Color32
+    {
+        public byte r, g, b, a;
+
+        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+    }
+}

@@ -11,10 +11,52 @@ namespace RalviTra.IxneRia.UI
     public class UIScanQRView : UIView
     {
         //==========================================================
+        // Fields
+        //==========================================================
+        private WebCamTexture _camera;
+        private readonly BarcodeReaderGeneric _reader = new BarcodeReaderGeneric();
+        private bool _checking;
+
+        //==========================================================
         // Constructors
         //==========================================================
         public UIScanQRView()
         {
+        }
+
+        //==========================================================
+        // MonoBehaviour Methods
+        //==========================================================
+        public override void Awake()
+        {
+            base.Awake();
+            _camera = new WebCamTexture();
+        }
+
+        /// <summary>
+        /// Decodes the camera's current frame. No frame is decoded while a scanned code is checked.
+        /// </summary>
+        public void Update()
+        {
+            if (_checking || !_camera.isPlaying)
+            {
+                return;
+            }
+
+            var pixels = _camera.GetPixels32();
+            var bytes = new byte[pixels.Length * 4];
+            for (int i = 0; i < pixels.Length; i++)
+            {
+                bytes[i * 4] = pixels[i].r;
+                bytes[i * 4 + 1] = pixels[i].g;
+                bytes[i * 4 + 2] = pixels[i].b;
+                bytes[i * 4 + 3] = pixels[i].a;
+            }
+            var result = _reader.Decode(new RGBLuminanceSource(bytes, _camera.width, _camera.height, RGBLuminanceSource.BitmapFormat.RGBA32));
+            if (result != null)
+            {
+                QRScanned(result.Text);
+            }
         }
 
         //==========================================================
@@ -33,6 +75,7 @@ namespace RalviTra.IxneRia.UI
             UIManager.Instance.HideView<UIWrongCodeView>();
             UIManager.Instance.ShowView<UILoadingScreen>();
 
+            _checking = true;
             EpisodeManager.Instance.ActivateKey(text, CodeCheck);
         }
 
@@ -45,6 +88,7 @@ namespace RalviTra.IxneRia.UI
                 UIManager.Instance.HideView<UIWrongCodeView>();
             }
             base.Show(immediate);
+            _camera.Play();
         }
 
         public override void Hide(bool immediate = false)
@@ -54,6 +98,7 @@ namespace RalviTra.IxneRia.UI
                 UIManager.Instance.HideView<UIWrongCodeView>();
             }
             base.Hide(immediate);
+            _camera.Stop();
         }
 
         public void BackPressed()
@@ -64,6 +109,7 @@ namespace RalviTra.IxneRia.UI
 
         private void CodeCheck(bool success)
         {
+            _checking = false;
             UIManager.Instance.HideView<UILoadingScreen>();
 
             if (success)
