@@ -22,8 +22,14 @@ public static class Program
 
         Host.Reset();
         Scenes.RegisterAll();
-        SceneManager.LoadScene(args.Length > 0 ? args[0] : MainMenuScene.Name);
+        SceneManager.LoadScene(MainMenuScene.Name);
         Host.Run(1f);
+        if (args.Length > 0)
+        {
+            // Opening an episode's scene directly, as in the editor, with the launcher's manager kept.
+            SceneManager.LoadScene(args[0]);
+            Host.Run(1f);
+        }
         Report();
 
         string line;
@@ -54,7 +60,7 @@ public static class Program
                 Host.Run(float.Parse(parts[1], CultureInfo.InvariantCulture));
                 return true;
             case "click":
-                Click(string.Join(" ", parts.Skip(1)));
+                Click(parts[1], parts.Length > 2 ? parts[2] : null);
                 break;
             case "scan":
                 // The card is held up for one frame, then taken away.
@@ -98,20 +104,35 @@ public static class Program
         return go;
     }
 
-    private static void Click(string name)
+    /// <summary>Presses a button, or presses and releases a clickable object, dragging the pointer "DX DY" pixels if given.</summary>
+    private static void Click(string name, string drag)
     {
         var go = Find(name);
         if (go == null) return;
         var button = go.GetComponent<Button>();
-        if (button != null && !Host.Click(button)) Console.WriteLine("? " + name + " takes no input now");
+        bool taken = button != null ? Host.Click(button) : Host.Press(go);
+        if (!taken) Console.WriteLine("? " + name + " takes no input now");
+        if (button != null || !taken) return;
+        var by = (drag ?? "0 0").Split(' ').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+        var start = Input.mousePosition;
+        for (int i = 1; i <= 10; i++)
+        {
+            Host.Pointer(start + new Vector3(by[0], by[1], 0) * (i / 10f));
+            Host.Step();
+        }
+        Host.Release();
     }
 
     /// <summary>Prints the scene, the views shown and the texts on screen.</summary>
     private static void Report()
     {
-        var views = UnityEngine.Object.FindObjectsOfType<UIView>().Where(v => v.gameObject.activeInHierarchy).Select(v => v.name);
-        Console.WriteLine("[" + SceneManager.GetActiveScene().name + "] views: " + string.Join(", ", views));
-        foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.gameObject.activeInHierarchy && t.text.Length > 0))
-            Console.WriteLine("  " + text.name + ": " + text.text.Replace("\n", " / "));
+        var views = UnityEngine.Object.FindObjectsOfType<UIView>().Select(v => v.name).ToList();
+        Console.WriteLine("[" + SceneManager.GetActiveScene().name + "]" + (views.Count > 0 ? " views: " + string.Join(", ", views) : string.Empty));
+        var texts = UnityEngine.Object.FindObjectsOfType<Text>().Select(t => (t.name, t.text))
+            .Concat(UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>().Select(t => (t.name, t.text)));
+        foreach (var (name, text) in texts.Where(t => t.text.Length > 0))
+            Console.WriteLine("  " + name + ": " + text.Replace("\n", " / "));
+        var tappable = UnityEngine.Object.FindObjectsOfType<Collider>().Where(c => c.enabled).Select(c => c.name).ToList();
+        if (tappable.Count > 0) Console.WriteLine("  tappable: " + string.Join(", ", tappable));
     }
 }

@@ -6,5 +6,6 @@ public static class Scenes
     public static void RegisterAll()
     {
         Host.RegisterScene(MainMenuScene.Name, MainMenuScene.Build);
+        Host.RegisterScene(Episode4Scene.Name, Episode4Scene.Build);
     }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Dino.Utility;
 using UnityEngine.Events;
 
 namespace ZenroVio

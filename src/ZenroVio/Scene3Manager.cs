@@ -368,6 +368,7 @@ namespace ZenroVio
             }
             Book.Deactivate();
             Collector.UnregisterCollectionEvents();
+            DonderSpeaker.current.DonderCompleteEvent.RemoveListener(DonderItemCollectionVOSwap);
             ///
 
             ///Final dialogue

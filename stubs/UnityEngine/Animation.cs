@@ -45,10 +45,12 @@ namespace UnityEngine
         private AnimationClip Current =>
             _state == null ? null : runtimeAnimatorController?.animationClips.FirstOrDefault(c => c.name == _state);
 
-        /// <summary>Switches to the state; playing the state already current does not restart it.</summary>
+        /// <summary>Switches to the state; the state already current restarts only once its clip has ended.</summary>
         public void Play(string stateName)
         {
-            if (!gameObject.activeInHierarchy || stateName == _state) return;
+            if (!gameObject.activeInHierarchy) return;
+            var current = Current;
+            if (stateName == _state && (current == null || _stateTime < current.length)) return;
             _state = stateName;
             _stateTime = 0;
             _eventsSent = 0;

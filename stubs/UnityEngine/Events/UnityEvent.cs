@@ -1,8 +1,10 @@
 // Stand-in for the Unity engine's UnityEngine.Events: UnityAction and UnityEvent, with runtime
-// listeners (AddListener) and the persistent ones a scene wires (copied and re-pointed by Instantiate).
+// listeners (AddListener) and the persistent calls a scene wires (a target, a method and an optional
+// argument), which Instantiate copies and points at the copied targets.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -13,16 +15,31 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        [NonSerialized] internal List<Delegate> persistent = new List<Delegate>();
+        internal sealed class PersistentCall
+        {
+            internal object target;
+            internal MethodInfo method;
+            internal object[] arguments;
+        }
+
+        [NonSerialized] internal List<PersistentCall> persistent = new List<PersistentCall>();
         [NonSerialized] internal List<Delegate> calls = new List<Delegate>();
 
         internal UnityEventBase Copy(IDictionary<object, object> map)
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
-            foreach (var d in persistent)
-                copy.persistent.Add(d.Target is Object t && map.TryGetValue(t, out var m)
-                    ? Delegate.CreateDelegate(d.GetType(), m, d.Method) : d);
+            copy.persistent = persistent.Select(p => new PersistentCall
+            {
+                target = p.target != null && map.TryGetValue(p.target, out var m) ? m : p.target,
+                method = p.method,
+                arguments = p.arguments
+            }).ToList();
             return copy;
+        }
+
+        internal void InvokePersistent()
+        {
+            foreach (var p in persistent.ToList()) p.method.Invoke(p.target, p.arguments);
         }
     }
 
@@ -35,7 +52,8 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
-            foreach (var d in persistent.Concat(calls).ToList()) ((UnityAction)d)();
+            InvokePersistent();
+            foreach (var d in calls.ToList()) ((UnityAction)d)();
         }
     }
 }
