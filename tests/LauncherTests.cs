@@ -199,7 +199,6 @@ public class LauncherTests : LauncherTest
         Unlock("episode5");
         Assert.True(Click("episode5.Download"));
         Host.Run(0.5f);
-        Host.RegisterScene("Episode5", () => new GameObject("Episode5 placeholder"));
         Assert.True(Click("episode5.Open"));
         var theme = GameObject.Find("ThemeMusic").GetComponent<AudioSource>();
         Host.Run(0.2f);

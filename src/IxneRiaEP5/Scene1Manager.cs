@@ -237,9 +237,9 @@ namespace IxneRiaEP5 {
             // Half-second gap between the end of the line and the next action spot.
             yield return new WaitForSeconds(0.5f);
 
-            _5_Donder.Prime(() => { OrbClickNum = 4; });
+            _5_Donder.Prime(() => { OrbClickNum = 5; });
 
-            while (OrbClickNum != 4)
+            while (OrbClickNum != 5)
                 yield return null;
 
             SceneC.SetActive(false);

@@ -6,6 +6,7 @@ namespace IxneRiaEP5 {
     using TMPro;
     using DG.Tweening;
     using UnityEngine.Events;
+    using ZenroVio;
     /// <summary>
     /// Same pattern as scene one: action spots and dialogue callbacks advance the steps, and poses
     /// change at marks within each line.

@@ -14,7 +14,7 @@ namespace ZenroVio
     [Serializable]
     public class ScriptLine
     {
-        public enum ScriptActor { Ava, Trix, Donder, Samen, Mamavogel, Geen}
+        public enum ScriptActor { Ava, Trix, Donder, Samen, Mamavogel, Geen, Niño}
         
         /// <summary>
         /// Seconds from the start of VO. ScriptPlayer waits the difference between successive
