@@ -8,5 +8,6 @@ public static class Scenes
         Host.RegisterScene(MainMenuScene.Name, MainMenuScene.Build);
         Host.RegisterScene(Episode4Scene.Name, Episode4Scene.Build);
         Host.RegisterScene(Episode5Scene.Name, Episode5Scene.Build);
+        AppisodeScenes.Register();
     }
 }

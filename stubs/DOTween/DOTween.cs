@@ -104,6 +104,30 @@ namespace DG.Tweening
                 t => target.position = Vector3.LerpUnclamped(start, endValue, t));
         }
 
+        /// <summary>Shakes the scale around its start: vibrato oscillations that die out, ending where it began.</summary>
+        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
+        {
+            Vector3 start = default;
+            var tween = TweenRunner.Add(target, duration, () => start = target.localScale,
+                t => target.localScale = start + punch * ((1 - t) * Mathf.Sin(t * vibrato * 2 * Mathf.PI)));
+            tween.ease = Ease.Linear;
+            return tween;
+        }
+
+        public static Tweener DOFade(this UnityEngine.UI.Graphic target, float endValue, float duration)
+        {
+            float start = 0;
+            return TweenRunner.Add(target, duration, () => start = target.color.a,
+                t => target.color = new Color(target.color.r, target.color.g, target.color.b, start + (endValue - start) * t));
+        }
+
+        public static Tweener DOFade(this Material target, float endValue, float duration)
+        {
+            float start = 0;
+            return TweenRunner.Add(target, duration, () => start = target.color.a,
+                t => target.color = new Color(target.color.r, target.color.g, target.color.b, start + (endValue - start) * t));
+        }
+
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
             Vector3 start = default;
@@ -132,6 +156,32 @@ namespace DG.Tweening
         {
             t.delay = delay;
             return t;
+        }
+
+        /// <summary>-1 repeats until the tween is killed.</summary>
+        public static T SetLoops<T>(this T t, int loops) where T : Tween
+        {
+            t.loops = loops;
+            return t;
+        }
+
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        {
+            t.onComplete = action;
+            return t;
+        }
+    }
+
+    public static class TweenExtensions
+    {
+        /// <summary>Stops the tween where it is, or at its end (running the completion callback) when complete is set.</summary>
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (t.killed) return;
+            t.killed = true;
+            if (!complete) return;
+            t.apply(t.Eased(1));
+            t.onComplete?.Invoke();
         }
     }
 }

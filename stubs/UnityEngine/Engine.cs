@@ -372,6 +372,12 @@ namespace UnityEngine
             foreach (var go in created) go.pending = false;
             foreach (var go in created.Where(o => o.transform.parentValue == null)) Activate(go);
             SceneManagement.SceneManager.RaiseLoaded(name);
+            // The load is its own frame: objects destroyed while it woke are gone before any Start.
+            foreach (var d in _destroys.Where(d => d.at <= Time.time).ToList())
+            {
+                _destroys.Remove(d);
+                DestroyNow(d.target);
+            }
         }
 
         #endregion

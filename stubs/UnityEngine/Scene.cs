@@ -87,15 +87,31 @@ namespace UnityEngine
         public Vector2 position { get; internal set; }
     }
 
+    public enum KeyCode
+    {
+        Space
+    }
+
+    /// <summary>The pointer the host moves; there is no keyboard, so no key is ever down.</summary>
     public static class Input
     {
         internal static Vector3 Pointer;
 
         public static Vector3 mousePosition => Pointer;
 
+        public static bool GetKeyDown(KeyCode key) => false;
+
         public static int touchCount => 0;
 
         public static Touch[] touches => new Touch[0];
+    }
+
+    /// <summary>Assets the host registered by path (Host.AddResource); any other path loads null.</summary>
+    public static class Resources
+    {
+        internal static readonly System.Collections.Generic.Dictionary<string, Object> Assets = new System.Collections.Generic.Dictionary<string, Object>();
+
+        public static T Load<T>(string path) where T : Object => Assets.TryGetValue(path, out var asset) ? asset as T : null;
     }
 
     public class TextAsset : Object

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using NorsaRa.Quinn;
-using NorsaRa.Thomas;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.SceneManagement;

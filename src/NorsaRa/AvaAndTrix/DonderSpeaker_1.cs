@@ -213,7 +213,7 @@ namespace NorsaRa.AvaAndTrix
 
             _instance._speachPanel.SetActive(true);
 
-			if (DialogueManager_1.Instance.State == DialogueManager_1.DialogueState.talking || DialogueManager_1.Instance.State == DialogueManager_1.DialogueState.pause)
+			if (DialogueManager_1.Instance.State == DialogueManager_1.DialogueState.waitfornextline || DialogueManager_1.Instance.State == DialogueManager_1.DialogueState.pause)
 			{
 				Debug.Log ("sst tip");
 				_instance._text.text = "Ssst! Luister!";

@@ -270,7 +270,7 @@ namespace NorsaRa.AvaAndTrix
             DialogueManager_2.DialogueState state = DialogueManager_2.Instance.State;
 
             // If the player is in the startscreen dialog, Donder says "Listen up!".
-            if (state == DialogueManager_2.DialogueState.zero ||
+            if (state == DialogueManager_2.DialogueState.waitfornextline ||
                 state == DialogueManager_2.DialogueState.pause)
             {
                 // With a null clip, the Play call at the end makes no sound.

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 
 using DG.Tweening;
 
-using NorsaRa.AvaAndTrix.Localization;
-
 using RalviTra.IxneRia.UI;
 
 using UnityEngine;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Serialization;
 
-using NorsaRa.AvaAndTrix.Localization;
 using RalviTra.IxneRia.UI;
 
 namespace NorsaRa.AvaAndTrix {

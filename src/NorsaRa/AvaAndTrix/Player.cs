@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-using AvaAndTrix;
-
 namespace NorsaRa.AvaAndTrix {
     /// <summary>
     /// Scene numbers and counters are 1-based. UnlockedScenes is the highest scene the player may

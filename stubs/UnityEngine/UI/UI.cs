@@ -6,7 +6,10 @@ using UnityEngine.Events;
 
 namespace UnityEngine
 {
-    public class Canvas : Behaviour { }
+    public class Canvas : Behaviour
+    {
+        public Camera worldCamera { get; set; }
+    }
 
     public class Sprite : Object { }
 }

@@ -1,0 +1,244 @@
+using System.Linq;
+using NorsaRa.AvaAndTrix;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class AppisodeTests : LauncherTest
+{
+    /// <summary>Starts the appisode at its intro, as the launcher does, then goes to the scene.</summary>
+    private static void Open(int appisode, int index = 1)
+    {
+        if (GUIFunctions.Instance == null)
+        {
+            SceneManager.LoadScene(AppisodeScenes.Names(appisode)[0]);
+            Host.Step();
+        }
+        SceneManager.LoadScene(AppisodeScenes.Names(appisode)[index]);
+        Host.Step();
+    }
+
+    private static string Bubble => Object.FindObjectsOfType<DialogueText>().Select(b => b.GetComponentsInChildren<Text>()[0].text).LastOrDefault();
+
+    private static string DonderText => GameObject.Find("Donder.Text")?.GetComponent<Text>().text;
+
+    private static string State(string name) => GameObject.Find(name).GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name;
+
+    private static AudioSource DialogueAudio => GameObject.Find("DialogueManager").GetComponent<AudioSource>();
+
+    private static bool Tap(string name)
+    {
+        if (!Host.Press(GameObject.Find(name))) return false;
+        Host.Step();
+        Host.Release();
+        return true;
+    }
+
+    /// <summary>Drags the scene's item to a screen height and lets go.</summary>
+    private static void Drop(float screenY)
+    {
+        Assert.True(Host.Press(GameObject.Find("Item")));
+        Host.Step();
+        Host.Pointer(new Vector3(Input.mousePosition.x, screenY, 0));
+        Host.Step();
+        Host.Release();
+    }
+
+    [Theory]
+    [InlineData(1)]
+    [InlineData(2)]
+    [InlineData(3)]
+    public void SheetRowsPlayDirectTimedAndOnATapOnTheirActor(int appisode)
+    {
+        Open(appisode);
+        Host.Run(0.3f);
+        Assert.Equal("Kijk daar\neens!", Bubble);
+        Assert.Equal(GameObject.Find("Ava.Text").transform.position, Object.FindObjectsOfType<DialogueText>().Last().transform.position);
+        Assert.True(DialogueAudio.isPlaying);
+        Assert.Equal("dialogue " + AppisodeScenes.Xml(appisode, 1), DialogueAudio.clip.name);
+        Assert.True(Shown("Frame1"));
+
+        Host.Run(3f);
+        Assert.False(DialogueAudio.isPlaying);
+        Assert.NotNull(GameObject.Find("InputParticle(Clone)"));
+        Assert.True(Tap("Ava"));
+        Host.Step();
+        Assert.Null(Bubble);
+        Assert.True(Tap("Trix"));
+        Assert.Equal("Tik op\nmij.", Bubble);
+        Assert.True(Shown("Frame2"));
+        Assert.False(Shown("Frame1"));
+        Assert.True(DialogueAudio.isPlaying);
+        Assert.InRange(DialogueAudio.time, 3f, 3.1f);
+        Assert.Null(GameObject.Find("InputParticle(Clone)"));
+
+        Host.Run(3.2f);
+        Assert.Equal("Zoek het\nvoorwerp.", Bubble);
+        Assert.DoesNotContain(GameObject.Find("Inventory").GetComponent<Animator>().GetCurrentAnimatorClipInfo(0), c => c.clip.name == "SlideIn");
+        Host.Run(2.1f);
+        Assert.Equal("SlideIn", State("Inventory"));
+    }
+
+    [Theory]
+    [InlineData(1)]
+    [InlineData(2)]
+    [InlineData(3)]
+    public void DonderGivesIdleTipsHushesDuringALineAndPraisesThePickup(int appisode)
+    {
+        Open(appisode);
+        var voice = GameObject.Find("Donder").GetComponent<AudioSource>();
+        Host.Run(3.5f);
+        Host.Run(9.5f);
+        Assert.False(Shown("Donder.Panel"));
+        Host.Run(0.6f);
+        Assert.Equal("Kijk goed rond.", DonderText);
+        Assert.Equal("donder " + AppisodeScenes.Xml(appisode, 1) + " 0", voice.clip.name);
+        Assert.True(voice.isPlaying);
+
+        Drop(50);
+        Host.Run(1.5f);
+        Assert.Equal("Super, gevonden!", DonderText);
+        Assert.True(Tap("Trix"));
+        Assert.True(Click("Quit.Open"));
+        Host.Run(10.5f);
+        Assert.Equal("Ssst! Luister!", DonderText);
+        Assert.True(Click("Quit.Resume"));
+        Assert.True(Host.RunUntil(() => DonderText == "Ga naar de volgende plek.", 20f));
+    }
+
+    [Fact]
+    public void ItemDroppedOnTheInventoryUnlocksTheNextSceneOnceAndElsewhereReturns()
+    {
+        Open(1);
+        var item = GameObject.Find("Item");
+        var start = item.transform.position;
+        Drop(600);
+        Assert.Equal("dragged item 1", item.GetComponent<SpriteRenderer>().sprite.name);
+        Host.Run(2.1f);
+        Assert.Equal(start, item.transform.position);
+        Assert.Equal("item A1_1", item.GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal(1, Player.Instance.UnlockedScenes);
+
+        Drop(50);
+        Assert.Equal("button2", GameObject.Find("SoundManager").GetComponent<AudioSource>().clip.name);
+        Host.Run(0.3f);
+        Assert.Equal(GameObject.Find("Inventory.1").transform.position, item.transform.position);
+        Assert.False(item.GetComponent<SpriteRenderer>().enabled);
+        Assert.Equal((2, 1), (Player.Instance.UnlockedScenes, Player.Instance.ItemsCollected));
+        Assert.Equal(0.5f, GameObject.Find("Inventory.Line").GetComponent<Image>().fillAmount);
+        Assert.True(GameObject.Find("Inventory.Object0").GetComponent<Image>().enabled);
+        Assert.False(GameObject.Find("Inventory.Object1").GetComponent<Image>().enabled);
+        Assert.Equal("circle-unlocked", GameObject.Find("Inventory.2").GetComponent<Image>().sprite.name);
+        Assert.Equal("button3", GameObject.Find("SoundManager").GetComponent<AudioSource>().clip.name);
+        Assert.NotNull(GameObject.Find("UnlockHint"));
+
+        Player.Instance.CollectObject();
+        Assert.Equal((2, 1), (Player.Instance.UnlockedScenes, Player.Instance.ItemsCollected));
+    }
+
+    [Fact]
+    public void OnlyUnlockedScenesLoadAndTheInventoryFollowsTheScene()
+    {
+        SceneManager.LoadScene(AppisodeScenes.Names(1)[0]);
+        Host.Run(4.5f);
+        Assert.Equal("A1_intro", SceneManager.GetActiveScene().name);
+        Host.Run(1f);
+        Assert.Equal("A1_1", SceneManager.GetActiveScene().name);
+        Host.Run(0.3f);
+        Assert.True(GameObject.Find("Inventory.Location1").GetComponent<Image>().enabled);
+
+        Assert.True(Click("Inventory.2"));
+        Host.Run(0.5f);
+        Assert.Equal("A1_1", SceneManager.GetActiveScene().name);
+        Assert.Contains("Cannot load, not unlocked", Host.Logs);
+
+        Drop(50);
+        Host.Run(0.5f);
+        Assert.True(Click("Inventory.2"));
+        Host.Run(0.5f);
+        Assert.Equal("A1_2", SceneManager.GetActiveScene().name);
+        Assert.True(GameObject.Find("Inventory.Location2").GetComponent<Image>().enabled);
+        Assert.False(GameObject.Find("Inventory.Location1").GetComponent<Image>().enabled);
+        Assert.Single(Object.FindObjectsOfType<GUIFunctions>());
+        Assert.Equal(2, Player.Instance.CurrentScene);
+
+        Assert.True(Click("Inventory.Intro"));
+        Host.Run(0.5f);
+        Assert.Equal("A1_intro", SceneManager.GetActiveScene().name);
+
+        Object.DestroyImmediate(GUIFunctions.Instance.gameObject);
+        SceneManager.LoadScene(AppisodeScenes.Names(2)[0]);
+        Host.Step();
+        Assert.True(Click("Intro.Start"));
+        Host.Run(0.5f);
+        Assert.Equal("A2_1", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void InventorySlidesBothWaysWithItsArrowsAndSlidesOutAfterALoad()
+    {
+        Open(1);
+        var up = GameObject.Find("Inventory.ArrowUp").GetComponent<Image>();
+        var down = GameObject.Find("Inventory.ArrowDown").GetComponent<Image>();
+        Assert.True(Click("Inventory.Toggle"));
+        Host.Step();
+        Assert.Equal("SlideIn", State("Inventory"));
+        Assert.False(up.enabled);
+        Assert.True(down.enabled);
+        Assert.True(Click("Inventory.Toggle"));
+        Host.Step();
+        Assert.Equal("SlideOut", State("Inventory"));
+        Assert.True(up.enabled && !down.enabled);
+
+        Assert.True(Click("Inventory.Toggle"));
+        Open(1, 2);
+        Host.Run(0.3f);
+        Assert.Equal("SlideIn", State("Inventory"));
+        Host.Run(0.4f);
+        Assert.Equal("SlideOut", State("Inventory"));
+    }
+
+    [Fact]
+    public void AmbientFollowsTheSceneAndIsLoweredWhileALinePlays()
+    {
+        Open(1);
+        var ambient = GameObject.Find("Ambient").GetComponent<AudioSource>();
+        Assert.Equal("ambient A1_1", ambient.clip.name);
+        Assert.True(ambient.isPlaying);
+        Host.Run(0.6f);
+        Assert.Equal(0.5f, ambient.volume, 2);
+        Host.Run(3f);
+        Assert.Equal(1f, ambient.volume, 2);
+        Open(1, 2);
+        Assert.Equal("ambient A1_2", ambient.clip.name);
+        Assert.True(ambient.isPlaying);
+        SoundManager._instance.PlaySound("nothing");
+        SoundManager._instance.PlaySound("button3");
+        Assert.Equal("button3", GameObject.Find("SoundManager").GetComponent<AudioSource>().clip.name);
+    }
+
+    [Fact]
+    public void QuitPanelPausesTheDialogueAndQuitReturnsToTheMenu()
+    {
+        Open(1);
+        Host.Run(1f);
+        Assert.True(Click("Quit.Open"));
+        Assert.True(Shown("QuitPanel"));
+        Assert.False(DialogueAudio.isPlaying);
+        Host.Run(5f);
+        Assert.Equal(DialogueManager_1.DialogueState.waitfornextline, DialogueManager_1.Instance.State);
+        Assert.True(Click("Quit.Resume"));
+        Assert.True(DialogueAudio.isPlaying);
+        Host.Run(2.5f);
+        Assert.Equal(DialogueManager_1.DialogueState.input, DialogueManager_1.Instance.State);
+
+        Assert.True(Click("Quit.Open"));
+        Assert.True(Click("Quit.Quit"));
+        Host.Run(1f);
+        Assert.Equal(MainMenuScene.Name, SceneManager.GetActiveScene().name);
+        Assert.Null(GUIFunctions.Instance == null ? null : GUIFunctions.Instance);
+        Assert.True(Shown("CodeChoiceView"));
+        Assert.Single(Object.FindObjectsOfType<UnityEngine.EventSystems.EventSystem>());
+    }
+}
