@@ -43,6 +43,11 @@ namespace DG.Tweening
         }
     }
 
+    public enum RotateMode
+    {
+        Fast
+    }
+
     public class Tweener : Tween { }
 
     public static class TweenRunner
@@ -121,12 +126,62 @@ namespace DG.Tweening
                 t => target.color = new Color(target.color.r, target.color.g, target.color.b, start + (endValue - start) * t));
         }
 
+        public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
+        {
+            float start = 0;
+            return TweenRunner.Add(target, duration, () => start = target.color.a,
+                t => target.color = new Color(target.color.r, target.color.g, target.color.b, start + (endValue - start) * t));
+        }
+
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            Vector3 start = default;
+            return TweenRunner.Add(target, duration, () => start = target.localPosition,
+                t => target.localPosition = Vector3.LerpUnclamped(start, endValue, t));
+        }
+
+        /// <summary>Turns each axis the short way round to the end angles.</summary>
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        {
+            Vector3 start = default, change = default;
+            return TweenRunner.Add(target, duration, () =>
+            {
+                start = target.eulerAngles;
+                change = new Vector3(Shortest(endValue.x - start.x), Shortest(endValue.y - start.y), Shortest(endValue.z - start.z));
+            }, t => target.eulerAngles = start + change * t);
+        }
+
+        private static float Shortest(float degrees)
+        {
+            degrees %= 360;
+            return degrees > 180 ? degrees - 360 : degrees < -180 ? degrees + 360 : degrees;
+        }
+
+        public static Tweener DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
+        {
+            Vector3 start = default;
+            var tween = TweenRunner.Add(target, duration, () => start = target.localEulerAngles,
+                t => target.localEulerAngles = start + punch * ((1 - t) * Mathf.Sin(t * vibrato * 2 * Mathf.PI)));
+            tween.ease = Ease.Linear;
+            return tween;
+        }
+
+        public static Tweener DOOrthoSize(this Camera target, float endValue, float duration)
+        {
+            float start = 0;
+            return TweenRunner.Add(target, duration, () => start = target.orthographicSize,
+                t => target.orthographicSize = start + (endValue - start) * t);
+        }
+
         public static Tweener DOFade(this Material target, float endValue, float duration)
         {
             float start = 0;
             return TweenRunner.Add(target, duration, () => start = target.color.a,
                 t => target.color = new Color(target.color.r, target.color.g, target.color.b, start + (endValue - start) * t));
         }
+
+        public static Tweener DOScale(this Transform target, float endValue, float duration) =>
+            target.DOScale(new Vector3(endValue, endValue, endValue), duration);
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {

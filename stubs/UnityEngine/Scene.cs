@@ -92,12 +92,16 @@ namespace UnityEngine
         Space
     }
 
-    /// <summary>The pointer the host moves; there is no keyboard, so no key is ever down.</summary>
+    /// <summary>The pointer and the device tilt the host sets; there is no keyboard, so no key is ever down.</summary>
     public static class Input
     {
         internal static Vector3 Pointer;
 
+        internal static Vector3 Acceleration;
+
         public static Vector3 mousePosition => Pointer;
+
+        public static Vector3 acceleration => Acceleration;
 
         public static bool GetKeyDown(KeyCode key) => false;
 

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using RalviTra.IxneRia.Props;
 using RalviTra.IxneRia.UI;
 using UnityEngine;
 using UnityEngine.Serialization;

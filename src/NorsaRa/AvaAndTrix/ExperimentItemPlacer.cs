@@ -1,4 +1,3 @@
-using RalviTra.IxneRia.Props;
 using RalviTra.IxneRia.UI;
 using System.Collections.Generic;
 using UnityEngine;

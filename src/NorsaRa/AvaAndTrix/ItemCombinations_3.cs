@@ -1,8 +1,6 @@
-using Cyan;
 using System.Collections.Generic;
 using System.Linq;
 using RalviTra.IxneRia.UI;
-using RalviTra.IxneRia.Props;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -7,16 +7,16 @@ using RalviTra.IxneRia.UI;
 
 namespace NorsaRa.AvaAndTrix
 {
-    public class ItemCombinations : MonoBehaviour
+    public class ItemCombinations_1 : MonoBehaviour
     {
         /// <summary>
         /// Awake assigns this and the static sheet, so the last instance to wake is the one Combine
         /// uses.
         /// </summary>
-        public static ItemCombinations Instance;
+        public static ItemCombinations_1 Instance;
         public bool ExperimentUnlocked;
         [FormerlySerializedAs("CombinationSheet")] [SerializeField]
-        private Combinations _combinationSheet;
+        private Combinations_1 _combinationSheet;
 
         [FormerlySerializedAs("ItemDirectory")] [SerializeField]
         private List<ExperimentItem> _itemDirectory = new List<ExperimentItem>();
@@ -29,7 +29,7 @@ namespace NorsaRa.AvaAndTrix
         [FormerlySerializedAs("endscenesUnity")] [SerializeField]
         private List<string> _endscenesUnity = new List<string>();
 
-        private static CombinationsData[] data;
+        private static Combinations_1Data[] data;
         private string _sceneToLoad = string.Empty;
 
         private void Awake()
@@ -239,13 +239,13 @@ namespace NorsaRa.AvaAndTrix
                 {
                     if (GUIFunctions.Instance)
                     {
-                        DonderSpeaker.Speak(dataLine.Donder);
+                        DonderSpeaker_1.Speak(dataLine.Donder);
                     }
 
                     // An audio clip only plays when the row also has a Donder line.
                     if (dataLine.Bla != string.Empty)
                     {
-                        DonderSpeaker.SpeakClip(dataLine.Bla);
+                        DonderSpeaker_1.SpeakClip(dataLine.Bla);
                     }
                 }
 
@@ -259,7 +259,7 @@ namespace NorsaRa.AvaAndTrix
             }
         }
 
-        static CombinationsData GetDataLine(int itemANum, int itemBNum)
+        static Combinations_1Data GetDataLine(int itemANum, int itemBNum)
         {
             // Both orders are tried, so items 3 and 7 match a Combination of "3.7" or "7.3".
             var compareA = string.Empty + itemANum + "." + itemBNum;
