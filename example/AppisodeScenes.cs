@@ -16,7 +16,9 @@ public static class AppisodeScenes
 {
     /// <summary>The Unity names of an appisode's scenes, in SceneDatabase order; XML names are 10 N + index.</summary>
     public static string[] Names(int appisode) =>
-        new[] { "intro", "1", "2", "experiment" }.Select(s => "A" + appisode + "_" + s).ToArray();
+        new[] { "intro", "1", "2", "experiment", "succes", "fail1" }.Select(s => "A" + appisode + "_" + s).ToArray();
+
+    public const int Experiment = 3, Success = 4, Failure = 5;
 
     public static string Xml(int appisode, int index) => (appisode * 10 + index).ToString();
 
@@ -26,7 +28,7 @@ public static class AppisodeScenes
         {
             int n = appisode;
             var names = Names(n);
-            for (int index = 0; index < 3; index++)
+            for (int index = 0; index < names.Length; index++)
             {
                 int i = index;
                 Host.RegisterScene(names[i], () => Build(n, i));
@@ -50,7 +52,7 @@ public static class AppisodeScenes
         camera.transform.position = new Vector3(0, 0, -15);
         Gui(appisode);
 
-        var db = Asset<SceneDatabase>("Scenes" + appisode, "_XMLNames", Enumerable.Range(0, 4).Select(i => Xml(appisode, i)).ToList(),
+        var db = Asset<SceneDatabase>("Scenes" + appisode, "_XMLNames", Enumerable.Range(0, Names(appisode).Length).Select(i => Xml(appisode, i)).ToList(),
             "_unityNames", Names(appisode).ToList());
         var scene = Obj("SceneInfo");
         scene.Add<SceneInfo>("AmbientClip", Silence("ambient " + Names(appisode)[index], 60), "SceneDB", db, "Appisode", appisode);
@@ -61,8 +63,20 @@ public static class AppisodeScenes
                 scene.Add<Exception_A1_Intro>("_sceneToLoad", Names(1)[1]);
             else
                 Host.Wire(Button("Intro.Start", scene.transform, null).onClick, scene.Add<NorsaRa.AvaAndTrix.LoadScene>(), "Load", Names(appisode)[1]);
+            Decorations.Title(appisode);
             return;
         }
+        if (index == Experiment)
+        {
+            ExperimentScene.Build(appisode);
+            return;
+        }
+        if (index >= Success)
+        {
+            Decorations.Ending(appisode, index == Success);
+            return;
+        }
+        Decorations.Scene(appisode, index);
 
         var frames = new List<GameObject> { Obj("Frame1"), Obj("Frame2", null, false) };
         Obj("Frames").Add<FrameManager>("_frames", frames);
@@ -124,7 +138,8 @@ public static class AppisodeScenes
 
         canvas.Add<Player>();
         var sounds = Obj("SoundManager", canvas.transform);
-        sounds.Add<SoundManager>("_names", List("button2", "button3"), "_clips", List(Silence("button2", 0.2f), Silence("button3", 0.3f)),
+        sounds.Add<SoundManager>("_names", List("button1", "button2", "button3"),
+            "_clips", List(Silence("button1", 0.2f), Silence("button2", 0.2f), Silence("button3", 0.3f)),
             "_source", sounds.Add<AudioSource>(), "_ambientSource", Obj("Ambient", sounds.transform).Add<AudioSource>());
 
         Dialogue(canvas, appisode);
@@ -137,7 +152,7 @@ public static class AppisodeScenes
         Button("Quit.Quit", quitPanel.transform, quit.Quit);
     }
 
-    private static InventoryAnimation InventoryAnimation(GameObject canvas) => canvas.GetComponent<InventoryAnimation>();
+    public static InventoryAnimation InventoryAnimation(GameObject canvas) => canvas.GetComponent<InventoryAnimation>();
 
     private static readonly (string actor, string trigger, string frame, string stamp, string text)[] Lines =
     {
@@ -205,6 +220,7 @@ public static class AppisodeScenes
                 object[] cells = { "Scene", scene, "Wanneer", Tips[t].when, "Filename", file, "Text", Tips[t].text };
                 rows.Add(appisode == 1 ? Row<Donder_1Data>(cells) : appisode == 2 ? (object)Row<Donder_2Data>(cells) : Row<DonderData>(cells));
             }
+        names.Add(ExperimentScene.CombineClip);
         var library = Asset<DonderAudioLibrary>("DonderAudio" + appisode, "_names", names, "_clips", names.Select(n => Silence(n, 1)).ToList());
         object[] fields = { "_speachPanel", bubble, "_text", Text<Text>("Donder.Text", bubble.transform), "_donderAudioLibrary", library };
         switch (appisode)

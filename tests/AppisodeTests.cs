@@ -5,46 +5,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class AppisodeTests : LauncherTest
+public class AppisodeTests : AppisodeTest
 {
-    /// <summary>Starts the appisode at its intro, as the launcher does, then goes to the scene.</summary>
-    private static void Open(int appisode, int index = 1)
-    {
-        if (GUIFunctions.Instance == null)
-        {
-            SceneManager.LoadScene(AppisodeScenes.Names(appisode)[0]);
-            Host.Step();
-        }
-        SceneManager.LoadScene(AppisodeScenes.Names(appisode)[index]);
-        Host.Step();
-    }
-
-    private static string Bubble => Object.FindObjectsOfType<DialogueText>().Select(b => b.GetComponentsInChildren<Text>()[0].text).LastOrDefault();
-
-    private static string DonderText => GameObject.Find("Donder.Text")?.GetComponent<Text>().text;
-
-    private static string State(string name) => GameObject.Find(name).GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name;
-
-    private static AudioSource DialogueAudio => GameObject.Find("DialogueManager").GetComponent<AudioSource>();
-
-    private static bool Tap(string name)
-    {
-        if (!Host.Press(GameObject.Find(name))) return false;
-        Host.Step();
-        Host.Release();
-        return true;
-    }
-
-    /// <summary>Drags the scene's item to a screen height and lets go.</summary>
-    private static void Drop(float screenY)
-    {
-        Assert.True(Host.Press(GameObject.Find("Item")));
-        Host.Step();
-        Host.Pointer(new Vector3(Input.mousePosition.x, screenY, 0));
-        Host.Step();
-        Host.Release();
-    }
-
     [Theory]
     [InlineData(1)]
     [InlineData(2)]
