@@ -119,18 +119,21 @@ namespace DG.Tweening
             return tween;
         }
 
-        public static Tweener DOFade(this UnityEngine.UI.Graphic target, float endValue, float duration)
-        {
-            float start = 0;
-            return TweenRunner.Add(target, duration, () => start = target.color.a,
-                t => target.color = new Color(target.color.r, target.color.g, target.color.b, start + (endValue - start) * t));
-        }
+        public static Tweener DOFade(this UnityEngine.UI.Graphic target, float endValue, float duration) =>
+            Fade(target, endValue, duration, () => target.color, c => target.color = c);
 
-        public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
+        public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration) =>
+            Fade(target, endValue, duration, () => target.color, c => target.color = c);
+
+        /// <summary>Tweens the alpha of a color from its value when the tween starts.</summary>
+        private static Tweener Fade(UnityEngine.Object target, float endValue, float duration, Func<Color> get, Action<Color> set)
         {
             float start = 0;
-            return TweenRunner.Add(target, duration, () => start = target.color.a,
-                t => target.color = new Color(target.color.r, target.color.g, target.color.b, start + (endValue - start) * t));
+            return TweenRunner.Add(target, duration, () => start = get().a, t =>
+            {
+                var c = get();
+                set(new Color(c.r, c.g, c.b, start + (endValue - start) * t));
+            });
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
@@ -173,12 +176,8 @@ namespace DG.Tweening
                 t => target.orthographicSize = start + (endValue - start) * t);
         }
 
-        public static Tweener DOFade(this Material target, float endValue, float duration)
-        {
-            float start = 0;
-            return TweenRunner.Add(target, duration, () => start = target.color.a,
-                t => target.color = new Color(target.color.r, target.color.g, target.color.b, start + (endValue - start) * t));
-        }
+        public static Tweener DOFade(this Material target, float endValue, float duration) =>
+            Fade(target, endValue, duration, () => target.color, c => target.color = c);
 
         public static Tweener DOScale(this Transform target, float endValue, float duration) =>
             target.DOScale(new Vector3(endValue, endValue, endValue), duration);

@@ -11,15 +11,7 @@ namespace UnityEngine
 
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-        public static Vector2 zero => new Vector2(0, 0);
-
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-
-        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-
-        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
 
         public override string ToString() => $"({x:F2}, {y:F2})";
     }
@@ -37,7 +29,6 @@ namespace UnityEngine
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 forward => new Vector3(0, 0, 1);
         public static Vector3 back => new Vector3(0, 0, -1);
-        public static Vector3 up => new Vector3(0, 1, 0);
 
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 
@@ -134,7 +125,6 @@ namespace UnityEngine
 
         public static Color white => new Color(1, 1, 1, 1);
         public static Color yellow => new Color(1, 0.92f, 0.016f, 1);
-        public static Color black => new Color(0, 0, 0, 1);
 
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
@@ -155,7 +145,6 @@ namespace UnityEngine
 
         public static float Cos(float f) => (float)Math.Cos(f);
 
-        public static float Abs(float f) => Math.Abs(f);
     }
 
     public static class Random

@@ -8,7 +8,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public float distance { get; internal set; }
     }
 
     public static class Physics
@@ -44,7 +43,7 @@ namespace UnityEngine
                 }
                 if (miss || inside || near > far || near < 0 || near > best) continue;
                 best = near;
-                hitInfo = new RaycastHit { collider = box, distance = near };
+                hitInfo = new RaycastHit { collider = box };
             }
             return hitInfo.collider != null;
         }
@@ -54,16 +53,15 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity;
-        public float mass = 1f;
+        private Vector3 _velocity;
 
-        /// <summary>A continuous force over one physics step.</summary>
-        public void AddForce(Vector3 force) => velocity += force * (Time.deltaTime / mass);
+        /// <summary>A continuous force over one physics step, on a body of mass 1.</summary>
+        public void AddForce(Vector3 force) => _velocity += force * Time.deltaTime;
 
         internal override void Tick()
         {
-            velocity += Physics.gravity * Time.deltaTime;
-            transform.position += velocity * Time.deltaTime;
+            _velocity += Physics.gravity * Time.deltaTime;
+            transform.position += _velocity * Time.deltaTime;
         }
     }
 }

@@ -104,9 +104,7 @@ namespace UnityEngine
 
         public string error => isDone ? _error : null;
 
-        public byte[] bytes => isDone ? _bytes : new byte[0];
-
-        public string text => System.Text.Encoding.UTF8.GetString(bytes);
+        public string text => isDone ? System.Text.Encoding.UTF8.GetString(_bytes) : string.Empty;
 
         public AssetBundle assetBundle => isDone && _error == null ? AssetBundle.FromBytes(_bytes) : null;
 

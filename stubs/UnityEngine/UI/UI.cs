@@ -22,9 +22,9 @@ namespace UnityEngine.EventSystems
 
         public static EventSystem current => Systems.Count > 0 ? Systems[0] : null;
 
-        public GameObject currentSelectedGameObject { get; private set; }
+        private GameObject _selected;
 
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        public void SetSelectedGameObject(GameObject selected) => _selected = selected;
 
         internal override void EngineEnable() => Systems.Add(this);
 
