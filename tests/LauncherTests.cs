@@ -194,6 +194,23 @@ public class LauncherTests : LauncherTest
     }
 
     [Fact]
+    public void AnEpisodeNotReleasedOffersNoDownloadEvenWhenUnlocked()
+    {
+        Directory.CreateDirectory(Path.Combine(DataPath, "server"));
+        File.WriteAllText(Path.Combine(DataPath, "server", "episodes.json"), "[{\"id\":\"episode5\",\"name\":\"E5\",\"key\":\"\",\"released\":\"N\"}]");
+        using var unreleased = GameServer.Start(0, RegistrationsFile, Path.Combine(DataPath, "server"));
+        System.Environment.SetEnvironmentVariable("UNITY_WWW_REDIRECT", Portal + "=" + unreleased.Url);
+        Object.DestroyImmediate(EpisodeManager.Instance.gameObject);
+        SceneManager.LoadScene(MainMenuScene.Name);
+        Host.Run(1f);
+        Assert.False(EpisodeManager.Instance.GetEpisode("episode5").Released);
+        Unlock("episode5");
+        Assert.True(Shown("episode5"));
+        Assert.False(Shown("episode5.Download"));
+        Assert.False(Shown("episode4"));
+    }
+
+    [Fact]
     public void OpeningAnEpisodePlaysTheTransitionThenLoadsItsFirstScene()
     {
         Unlock("episode5");

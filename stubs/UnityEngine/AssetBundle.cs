@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's AssetBundle. Its plain format is one scene path per line; the
-// engine stand-in has no other assets to load from a bundle.
+// Stand-in for the Unity engine's AssetBundle. Its plain format is one scene path per line (lines
+// starting with '#' are comments); the engine stand-in has no other assets to load from a bundle.
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -12,7 +12,7 @@ namespace UnityEngine
 
         internal static AssetBundle FromBytes(byte[] bytes) => new AssetBundle
         {
-            _scenes = Encoding.UTF8.GetString(bytes).Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).ToArray()
+            _scenes = Encoding.UTF8.GetString(bytes).Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")).ToArray()
         };
 
         public static AssetBundle LoadFromFile(string path)

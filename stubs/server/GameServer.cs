@@ -96,7 +96,8 @@ public sealed class GameServer : IDisposable
             switch (method)
             {
                 case "Profiles.episodeList":
-                    data = JsonSerializer.Deserialize<JsonElement>(File.ReadAllText(Path.Combine(_dataDir, "episodes.json")));
+                    data = JsonSerializer.Deserialize<JsonElement>(File.ReadAllText(Path.Combine(_dataDir, "episodes.json")),
+                        new JsonSerializerOptions { ReadCommentHandling = JsonCommentHandling.Skip });
                     break;
                 case "Profiles.checkKey":
                     data = new { valid = false, id = args["id"] ?? string.Empty, key = args["key"] ?? string.Empty };
