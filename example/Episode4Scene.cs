@@ -57,7 +57,7 @@ public static class Episode4Scene
         var master = Obj("GameMaster");
         var gm = master.Add<GameMaster>("SceneContainer", Obj("SceneContainer", master.transform).transform,
             "ScreenClear", Ui("ScreenClear", ui.transform).Add<Image>(), "TransitionColor", new Color(0, 0, 0, 0));
-        gm.Set("SceneTitle", Title(), "ScenePicknick", Picknick(), "SceneNest", Nest(), "ScenePanorama", Panorama(),
+        gm.Set("SceneTitle", Title<Scene0Manager>("begintune"), "ScenePicknick", Picknick(), "SceneNest", Nest(), "ScenePanorama", Panorama(),
             "SceneExperiment", Experiment(gm), "SceneFeedback", Feedback(gm), "SceneWin", Win(gm), "SceneFail", Fail(gm));
 
         var menu = Ui("Menu", ui.transform);
@@ -96,13 +96,14 @@ public static class Episode4Scene
         return Animate(go, Clip("SlideIn", 0.3f));
     }
 
-    private static GameObject Title()
+    /// <summary>A title prefab: its tune playing and the episode's Scene0Manager fading it.</summary>
+    public static GameObject Title<TManager>(string tune) where TManager : MonoBehaviour
     {
         var root = Prefab("Title");
-        var tune = root.Add<AudioSource>();
-        tune.clip = Silence("begintune", 6);
-        tune.Play();
-        root.Add<Scene0Manager>("begintune", tune);
+        var source = root.Add<AudioSource>();
+        source.clip = Silence(tune, 6);
+        source.Play();
+        root.Add<TManager>("begintune", source);
         return Host.MakePrefab(root);
     }
 

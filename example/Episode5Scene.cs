@@ -51,7 +51,7 @@ public static class Episode5Scene
         var master = Obj("GameMaster");
         var gm = master.Add<GameMaster>("SceneContainer", Obj("SceneContainer", master.transform).transform,
             "ScreenClear", Ui("ScreenClear", ui.transform).Add<Image>(), "TransitionColor", new Color(0, 0, 0, 0));
-        gm.Set("SceneTitle", Title(), "SceneKluis", Kluis(), "SceneComputer", Computer(), "SceneInternet", Plain("Internet", gm),
+        gm.Set("SceneTitle", Episode4Scene.Title<Scene0Manager>("EP5.begintune"), "SceneKluis", Kluis(), "SceneComputer", Computer(), "SceneInternet", Plain("Internet", gm),
             "SceneSpel", Plain("Spel", gm), "SceneIP", IP(), "SceneWin", Win(gm));
         Button("StopPlaying", ui.transform, gm.StopPlaying);
     }
@@ -76,16 +76,6 @@ public static class Episode5Scene
         go.AddComponent<ParticleSystem>();
         go.AddComponent<BoxCollider>();
         return go.Add<ActieBol>();
-    }
-
-    private static GameObject Title()
-    {
-        var root = Prefab("Title");
-        var tune = root.Add<AudioSource>();
-        tune.clip = Silence("EP5.begintune", 6);
-        tune.Play();
-        root.Add<Scene0Manager>("begintune", tune);
-        return Host.MakePrefab(root);
     }
 
     private static GameObject Kluis()

@@ -24,17 +24,7 @@ public abstract class AppisodeTest : LauncherTest
 
     protected static string DonderText => GameObject.Find("Donder.Text")?.GetComponent<Text>().text;
 
-    protected static string State(string name) => GameObject.Find(name).GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name;
-
     protected static AudioSource DialogueAudio => GameObject.Find("DialogueManager").GetComponent<AudioSource>();
-
-    protected static bool Tap(string name)
-    {
-        if (!Host.Press(GameObject.Find(name))) return false;
-        Host.Step();
-        Host.Release();
-        return true;
-    }
 
     /// <summary>Drags the scene's item to a screen height and lets go.</summary>
     protected static void Drop(float screenY)

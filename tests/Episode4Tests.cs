@@ -24,17 +24,6 @@ public class Episode4Tests : LauncherTest
 
     private static string[] Bubbles => Object.FindObjectsOfType<DialogueContainer>().Select(b => b.GetComponentsInChildren<TextMeshProUGUI>()[0].text).ToArray();
 
-    private static string Scene => GameObject.Find("SceneContainer").transform.GetChild(0).name;
-
-    private static string State(string name) => GameObject.Find(name).GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name;
-
-    private static void Tap(string name)
-    {
-        Assert.True(Host.Press(GameObject.Find(name)), name + " takes no tap");
-        Host.Step();
-        Host.Release();
-    }
-
     private void Goto(GameMaster.Scene scene)
     {
         _gm.GotoScene((int)scene);
@@ -121,7 +110,7 @@ public class Episode4Tests : LauncherTest
         Assert.False(Host.Press(GameObject.Find("Picknick.Orb")));
         Host.Run(1.5f);
         Assert.True(GameObject.Find("Picknick.Orb").GetComponent<ParticleSystem>().isPlaying);
-        Tap("Picknick.Orb");
+        Assert.True(Tap("Picknick.Orb"));
         Assert.False(Shown("Picknick.Orb"));
         Host.Step();
         Assert.Equal(new[] { "Wat een mooie dag." }, Bubbles);
@@ -144,12 +133,12 @@ public class Episode4Tests : LauncherTest
     {
         Goto(GameMaster.Scene.nest);
         Assert.False(Host.Press(GameObject.Find("Nest.Bird2")));
-        Tap("Nest.Bird1");
+        Assert.True(Tap("Nest.Bird1"));
         Host.Step();
         Assert.Equal(new[] { "Een nest vol takjes." }, Bubbles);
         Assert.False(Host.Press(GameObject.Find("Nest.Bird2")));
         Host.Run(3.5f);
-        Tap("Nest.Bird2");
+        Assert.True(Tap("Nest.Bird2"));
         Host.Step();
         Assert.Contains("Deze vogel bouwt ook.", Bubbles);
         Host.Run(3.5f);
@@ -161,10 +150,10 @@ public class Episode4Tests : LauncherTest
     {
         Goto(GameMaster.Scene.panorama);
         var scene = Object.FindObjectsOfType<Scene3Manager>().Single();
-        Tap("Panorama.Trix");
+        Assert.True(Tap("Panorama.Trix"));
         Host.Run(3.5f);
         Assert.True(Shown("Panorama.HeadAva1"));
-        Tap("Panorama.Bird");
+        Assert.True(Tap("Panorama.Bird"));
         Host.Step();
         Assert.True(Shown("Panorama.HeadAva3") && Shown("Panorama.HeadBird2"));
         Host.Run(3.5f);
@@ -183,12 +172,12 @@ public class Episode4Tests : LauncherTest
         Assert.Equal(new[] { "Daar ligt een boek." }, Bubbles);
         Host.Run(3.5f);
 
-        Tap("Panorama.Item.Wol");
+        Assert.True(Tap("Panorama.Item.Wol"));
         Host.Run(0.3f);
         Assert.Equal("Kijk eerst in het boek!", DonderText);
-        Tap("Panorama.BookItem");
+        Assert.True(Tap("Panorama.BookItem"));
         Host.Run(0.6f);
-        Tap("Panorama.BookOrb");
+        Assert.True(Tap("Panorama.BookOrb"));
         Host.Step();
         Assert.Contains("Een vogel bouwt een nest.", Bubbles);
         Host.Run(3.5f);
@@ -197,7 +186,7 @@ public class Episode4Tests : LauncherTest
 
         foreach (var item in new[] { "Lint", "Touw", "Vislijn", "Wol" })
         {
-            Tap("Panorama.Item." + item);
+            Assert.True(Tap("Panorama.Item." + item));
             Host.Run(3.2f);
             Assert.False(Shown("Panorama.Item." + item));
             Assert.Equal(item + " icon", GameObject.Find("Panorama.Slot." + item).GetComponent<Image>().sprite.name);
@@ -207,7 +196,7 @@ public class Episode4Tests : LauncherTest
 
         foreach (var item in new[] { "Ballon", "Rietje", "Ring", "Stylo", "WCRol" })
         {
-            Tap("Panorama.Item." + item);
+            Assert.True(Tap("Panorama.Item." + item));
             Host.Run(3.2f);
         }
         Assert.Contains("We hebben alles!", Bubbles);
@@ -228,13 +217,13 @@ public class Episode4Tests : LauncherTest
         scene.BirdClicked();
         scene.Swiped();
         Host.Run(12f);
-        Tap("Panorama.BookItem");
+        Assert.True(Tap("Panorama.BookItem"));
         Host.Run(0.6f);
         Assert.True(Click("Panorama.BookClose"));
         Host.Step();
         Assert.Equal("Nu weet je wat je zoekt.", DonderText);
         Host.Run(2f);
-        Tap("Panorama.Item.Ballon");
+        Assert.True(Tap("Panorama.Item.Ballon"));
         Host.Run(3.2f);
         Assert.False(Shown("Panorama.Item.Ballon"));
     }

@@ -18,22 +18,9 @@ public class Episode5Tests : LauncherTest
         Host.Run(0.5f);
     }
 
-    private static string Scene => GameObject.Find("SceneContainer").transform.GetChild(0).name;
-
     private static string PromptText => GameObject.Find("Prompt.Text").GetComponent<TextMeshProUGUI>().text;
 
     private static string DonderText => GameObject.Find("Donder.Text").GetComponent<TextMeshProUGUI>().text;
-
-    private static string State(string name) => GameObject.Find(name).GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name;
-
-    private static bool Tap(string name)
-    {
-        var go = GameObject.Find(name);
-        if (go == null || !Host.Press(go)) return false;
-        Host.Step();
-        Host.Release();
-        return true;
-    }
 
     private void Goto(GameMaster.Scene scene)
     {

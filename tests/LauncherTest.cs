@@ -23,6 +23,21 @@ public abstract class LauncherTest : ServerTest
         return Host.Click(go.GetComponent<Button>());
     }
 
+    /// <summary>The scene prefab a game master holds now.</summary>
+    protected static string Scene => GameObject.Find("SceneContainer").transform.GetChild(0).name;
+
+    protected static string State(string name) => GameObject.Find(name).GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name;
+
+    /// <summary>Presses and releases a clickable object; false when it takes no tap.</summary>
+    protected static bool Tap(string name)
+    {
+        var go = GameObject.Find(name);
+        if (go == null || !Host.Press(go)) return false;
+        Host.Step();
+        Host.Release();
+        return true;
+    }
+
     protected static void Type(string name, string text) => GameObject.Find(name).GetComponent<InputField>().text = text;
 
     /// <summary>Gives the episode its unlocked state directly, behind the licence check, and shows the list again.</summary>

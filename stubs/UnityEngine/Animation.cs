@@ -16,6 +16,7 @@ namespace UnityEngine
     public sealed class AnimationClip : Object
     {
         [NonSerialized] internal float lengthValue;
+        /// <summary>In time order.</summary>
         [NonSerialized] internal readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
 
         public float length => lengthValue;
@@ -69,7 +70,7 @@ namespace UnityEngine
             var clip = Current;
             if (clip == null || !enabled) return;
             _stateTime += Time.deltaTime;
-            var events = clip.eventList.OrderBy(e => e.time).ToList();
+            var events = clip.eventList;
             while (_eventsSent < events.Count && events[_eventsSent].time <= _stateTime + 1e-5f && clip == Current)
             {
                 var name = events[_eventsSent++].functionName;

@@ -163,6 +163,16 @@ namespace UnityEngine
             _destroys.Add((obj, Time.time + delay));
         }
 
+        /// <summary>Destroys what Destroy queued, once its delay has passed.</summary>
+        private static void DestroyDue()
+        {
+            foreach (var d in _destroys.Where(d => Time.time >= d.at - 1e-5f).ToList())
+            {
+                _destroys.Remove(d);
+                DestroyNow(d.target);
+            }
+        }
+
         internal static void DestroyNow(Object obj)
         {
             if (obj is null || obj.destroyed) return;
@@ -373,11 +383,7 @@ namespace UnityEngine
             foreach (var go in created.Where(o => o.transform.parentValue == null)) Activate(go);
             SceneManagement.SceneManager.RaiseLoaded(name);
             // The load is its own frame: objects destroyed while it woke are gone before any Start.
-            foreach (var d in _destroys.Where(d => d.at <= Time.time).ToList())
-            {
-                _destroys.Remove(d);
-                DestroyNow(d.target);
-            }
+            DestroyDue();
         }
 
         #endregion
@@ -418,11 +424,7 @@ namespace UnityEngine
                 FrameUpdate?.Invoke();
                 foreach (var c in LiveComponents()) c.Tick();
 
-                foreach (var d in _destroys.Where(d => Time.time >= d.at - 1e-5f).ToList())
-                {
-                    _destroys.Remove(d);
-                    DestroyNow(d.target);
-                }
+                DestroyDue();
             }
             finally
             {
