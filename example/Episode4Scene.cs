@@ -102,7 +102,7 @@ public static class Episode4Scene
         var root = Prefab("Title");
         var source = root.Add<AudioSource>();
         source.clip = Silence(tune, 6);
-        source.Play();
+        source.playOnAwake = true;
         root.Add<TManager>("begintune", source);
         return Host.MakePrefab(root);
     }

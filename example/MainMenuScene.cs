@@ -22,7 +22,7 @@ public static class MainMenuScene
         Obj("EventSystem").Add<EventSystem>();
         var theme = Obj("ThemeMusic").Add<ThemeMusic>();
         theme.GetComponent<AudioSource>().clip = Silence("theme", 300);
-        theme.GetComponent<AudioSource>().Play();
+        theme.GetComponent<AudioSource>().playOnAwake = true;
 
         var canvas = Ui("Canvas");
         canvas.Add<Canvas>();

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The host: starts the server stand-in, registers the scenes, loads the first one (MainMenu, or
 /// the scene named as the argument) and runs frames, one typed command a line:
-/// click NAME, type NAME TEXT, scan TEXT, wait SECONDS, quit.
+/// click NAME, type NAME TEXT, scan TEXT, tilt X Y Z, wait SECONDS, quit.
 /// </summary>
 public static class Program
 {
@@ -68,12 +68,16 @@ public static class Program
                 Host.Step();
                 Host.CameraFrame(new Color32[16 * 16], 16, 16);
                 break;
+            case "tilt":
+                var tilt = string.Join(' ', parts.Skip(1)).Split(' ').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                Host.Acceleration(new Vector3(tilt[0], tilt[1], tilt[2]));
+                break;
             case "type":
                 var field = Find(parts[1])?.GetComponent<InputField>();
                 if (field != null) field.text = parts.Length > 2 ? parts[2] : string.Empty;
                 break;
             default:
-                Console.WriteLine("? commands: click NAME, type NAME TEXT, scan TEXT, wait SECONDS, quit");
+                Console.WriteLine("? commands: click NAME, type NAME TEXT, scan TEXT, tilt X Y Z, wait SECONDS, quit");
                 return true;
         }
         Host.Run(0.5f);

@@ -202,5 +202,13 @@ public class AppisodeTests : AppisodeTest
         Assert.Null(GUIFunctions.Instance == null ? null : GUIFunctions.Instance);
         Assert.True(Shown("CodeChoiceView"));
         Assert.Single(Object.FindObjectsOfType<UnityEngine.EventSystems.EventSystem>());
+
+        // Appisode 3's dialogue manager throws on the menu's name: the player logs it and the load goes on.
+        Open(3);
+        Assert.True(Click("Quit.Open"));
+        Assert.True(Click("Quit.Quit"));
+        Host.Run(1f);
+        Assert.Equal(MainMenuScene.Name, SceneManager.GetActiveScene().name);
+        Assert.True(Shown("CodeChoiceView"));
     }
 }

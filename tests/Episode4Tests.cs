@@ -94,6 +94,7 @@ public class Episode4Tests : LauncherTest
     public void TitleFadesItsTuneOverTheLastSecondThenMovesOn()
     {
         var tune = GameObject.Find("Title(Clone)").GetComponent<AudioSource>();
+        Assert.True(tune.isPlaying);
         Host.Run(3.4f);
         Assert.Equal(1f, tune.volume);
         Host.Run(0.6f);

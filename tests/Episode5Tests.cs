@@ -53,6 +53,7 @@ public class Episode5Tests : LauncherTest
     public void TitleFadesItsTuneThenMovesOn()
     {
         var tune = GameObject.Find("Title(Clone)").GetComponent<AudioSource>();
+        Assert.True(tune.isPlaying);
         Host.Run(3.9f);
         Assert.InRange(tune.volume, 0.45f, 0.65f);
         Host.Run(1.2f);
@@ -63,6 +64,7 @@ public class Episode5Tests : LauncherTest
     public void VaultPrimesEachOrbInTurnAndItsLastOrbMovesOn()
     {
         Goto(GameMaster.Scene.kluis);
+        Assert.True(GameObject.Find("Kluis(Clone)").GetComponent<AudioSource>().isPlaying);
         Assert.False(Tap("Kluis.Orb2_Nino"));
         Assert.True(Tap("Kluis.Orb1_Ava"));
         Assert.False(Shown("Kluis.Orb1_Ava"));

@@ -194,6 +194,13 @@ public class ExperimentTests : AppisodeTest
         var next = GameObject.Find("BalloonOwner").GetComponentsInChildren<Inflate>().Single();
         Assert.Equal(Vector3.one, next.transform.localScale);
         Assert.Equal(new Vector3(5, 0, 0), next.transform.position);
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.True(Tap("Balloon(Clone)"));
+            Host.Run(1.1f);
+        }
+        Assert.True(Tap("Balloon(Clone)"));
+        Assert.True(next.GetComponent<AudioSource>().isPlaying);
     }
 
     [Fact]
@@ -220,8 +227,10 @@ public class ExperimentTests : AppisodeTest
         Host.Run(0.25f);
         Assert.InRange(flower.localEulerAngles.z, 1f, 25f);
         var rattle = GameObject.Find("Rattle").transform;
-        var angles = Enumerable.Range(0, 5).Select(_ => { Host.Step(); return rattle.localEulerAngles; }).Distinct().Count();
-        Assert.True(angles > 1);
+        var angles = Enumerable.Range(0, 60).Select(_ => { Host.Step(); return rattle.localEulerAngles; }).ToList();
+        Assert.True(angles.Distinct().Count() > 1);
+        // Shaken anew every frame, it stays within the shake's 3 degrees of its rest.
+        Assert.All(angles.SelectMany(a => new[] { a.x, a.y, a.z }), a => Assert.InRange((a % 360 + 540) % 360 - 180, -3f, 3f));
 
         SceneManager.LoadScene("A1_intro");
         Host.Step();

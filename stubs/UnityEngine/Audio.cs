@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's audio: silent AudioClips with a length, and AudioSource play
-// state that follows the clip's length in unscaled game time. Nothing is heard.
+// state that follows the clip's length in unscaled game time, and playOnAwake. Nothing is heard.
 using System;
 
 namespace UnityEngine
@@ -16,13 +16,14 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        [NonSerialized] private AudioClip _clip;
+        private AudioClip _clip;
         [NonSerialized] private bool _playing, _paused;
         [NonSerialized] private float _oneShot;
         [NonSerialized] private double _scheduledEnd = double.MaxValue;
 
         public float volume = 1f;
         public bool mute;
+        public bool playOnAwake;
 
         public float time { get; set; }
 
@@ -62,6 +63,11 @@ namespace UnityEngine
         }
 
         public void SetScheduledEndTime(double time) => _scheduledEnd = time;
+
+        internal override void EngineEnable()
+        {
+            if (playOnAwake) Play();
+        }
 
         internal override void EngineDisable()
         {

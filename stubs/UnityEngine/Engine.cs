@@ -90,6 +90,19 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>Makes a callback as the player does: an exception it throws is logged and the caller goes on.</summary>
+        internal static void Guard(Action callback)
+        {
+            try
+            {
+                callback();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e is TargetInvocationException t ? t.InnerException : e);
+            }
+        }
+
         #endregion
 
         #region Activation

@@ -25,7 +25,11 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
 
-        internal static void RaiseLoaded(string name) => sceneLoaded?.Invoke(new Scene { nameValue = name }, LoadSceneMode.Single);
+        internal static void RaiseLoaded(string name)
+        {
+            foreach (UnityAction<Scene, LoadSceneMode> handler in sceneLoaded?.GetInvocationList() ?? new System.Delegate[0])
+                Engine.Guard(() => handler(new Scene { nameValue = name }, LoadSceneMode.Single));
+        }
 
         internal static void Reset() => sceneLoaded = null;
     }

@@ -1,7 +1,8 @@
 // Replacement for iTween (the global class iTween): scale, rotate, move, punch, shake and fade
 // tweens that really change their GameObject over frames in scaled time, with the Hashtable keys
 // the scripts pass (time, delay, easetype, looptype, oncomplete sent by name to oncompletetarget or
-// the target, scale, rotation, z). A new tween of the same kind on an object replaces the old one.
+// the target, scale, rotation, z). A new tween of the same kind on an object replaces the old one;
+// a punch or shake replaced goes back to its rest first.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,7 +40,12 @@ public class iTween
     /// <summary>The apply action gets the eased progress, or the plain one for punches and shakes (raw).</summary>
     private static void Add(GameObject target, string kind, Hashtable args, Action begin, Action<float> apply, bool raw = false)
     {
-        foreach (var old in _tweens.Where(t => t._target == target && t._kind == kind)) old._done = true;
+        foreach (var old in _tweens.Where(t => t._target == target && t._kind == kind && !t._done))
+        {
+            // A punch or shake cut short first returns to where it began, so the new one starts from rest.
+            if (old._raw && old._begun) old._apply(1);
+            old._done = true;
+        }
         var tween = new iTween { _target = target, _kind = kind, _begin = begin, _apply = apply, _raw = raw };
         if (args["time"] != null) tween._time = Convert.ToSingle(args["time"]);
         if (args["delay"] != null) tween._delay = Convert.ToSingle(args["delay"]);
