@@ -51,8 +51,14 @@ public static class Episode5Scene
         var master = Obj("GameMaster");
         var gm = master.Add<GameMaster>("SceneContainer", Obj("SceneContainer", master.transform).transform,
             "ScreenClear", Ui("ScreenClear", ui.transform).Add<Image>(), "TransitionColor", new Color(0, 0, 0, 0));
-        gm.Set("SceneTitle", Episode4Scene.Title<Scene0Manager>("EP5.begintune"), "SceneKluis", Kluis(), "SceneComputer", Computer(), "SceneInternet", Plain("Internet", gm),
-            "SceneSpel", Plain("Spel", gm), "SceneIP", IP(), "SceneWin", Win(gm));
+        var scenes = new[] { Episode4Scene.Title<Scene0Manager>("EP5.begintune"), Kluis(), Computer(), Plain("Internet", gm), Plain("Spel", gm), IP(), Win(gm) };
+        var donderLines = new[] { "Hallo! Ik ben Donder.", "Zoek de code$van de kluis.", "Kijk goed naar$het scherm.", "Surf veilig!",
+            "Speel het spel.", "Typ het IP-adres.", "Goed gedaan!" };
+        // Each scene sets the line Donder says on a click when it shows, as its scene file does.
+        for (int i = 0; i < scenes.Length; i++)
+            Host.Wire(scenes[i].Add<ActionOnEvent>().OnEnableEvent, donder, "SetDonderScriptLine", Episode4Scene.Line("EP5.Donder." + scenes[i].name, donderLines[i]));
+        gm.Set("SceneTitle", scenes[0], "SceneKluis", scenes[1], "SceneComputer", scenes[2], "SceneInternet", scenes[3],
+            "SceneSpel", scenes[4], "SceneIP", scenes[5], "SceneWin", scenes[6]);
         Button("StopPlaying", ui.transform, gm.StopPlaying);
     }
 
@@ -98,7 +104,7 @@ public static class Episode5Scene
         var orbs = new[] { "0_Donder", "1_Ava", "2_Nino", "3_Trix", "4_Donder", "5_Donder", "6_Donder", "7_Kluis", "8_Computer" };
         for (int i = 0; i < orbs.Length; i++) scene.Set("_" + orbs[i], Orb("Kluis.Orb" + orbs[i], root.transform, i - 4));
         foreach (var pose in new[] { "AvaHoofd1", "AvaHoofd2", "Trix1", "Trix2", "Nino1", "Nino2", "Trix3", "Trix4", "_Donder1", "_Donder2", "_Donder3", "Ava2" })
-            scene.Set(pose, Obj("Kluis." + pose.TrimStart('_'), root.transform, !pose.EndsWith("2") && !pose.EndsWith("3") && !pose.EndsWith("4")));
+            scene.Set(pose, Obj("Kluis." + pose.TrimStart('_'), root.transform, pose.EndsWith("1") || pose == "Trix3"));
         var ambient = root.Add<AudioSource>();
         ambient.clip = Silence("EP5.ambient", 120);
         scene.Set("SceneA", shots["A"], "SceneB", shots["B"], "SceneC", shots["C"], "SceneD", shots["D"], "SceneE", shots["E"], "SceneF", shots["F"],
@@ -124,8 +130,8 @@ public static class Episode5Scene
         var scene = root.Add<Scene2Manager>();
         var shots = new Dictionary<string, GameObject>();
         foreach (var shot in new[] { "A", "B", "C", "D", "E", "F", "G", "Close" }) shots[shot] = Obj("Computer.Scene" + shot, root.transform, shot == "A");
-        foreach (var (shot, actor) in new[] { ("A", Actor.Trix), ("B", Actor.Niño), ("C", Actor.Ava), ("D", Actor.Niño), ("E", Actor.Trix),
-                     ("F", Actor.Ava), ("G", Actor.Niño), ("Close", Actor.Ava), ("Close", Actor.Trix) })
+        foreach (var (shot, actor) in new[] { ("A", Actor.Trix), ("B", Actor.Niño), ("C", Actor.Ava), ("C", Actor.Niño), ("D", Actor.Niño),
+                     ("D", Actor.Ava), ("E", Actor.Trix), ("F", Actor.Ava), ("G", Actor.Niño), ("Close", Actor.Ava), ("Close", Actor.Trix) })
             Speaker("Computer." + shot + "." + actor, shots[shot].transform, actor, ScriptActor.PivotDirection.centre);
         var orbs = new[] { "1_Computer", "2_Toetsenbord", "3_Computer", "4_Trix", "5_Trix", "6_Nino" };
         for (int i = 0; i < orbs.Length; i++) scene.Set("_" + orbs[i], Orb("Computer.Orb" + orbs[i], root.transform, i - 3));

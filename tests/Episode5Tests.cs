@@ -70,11 +70,13 @@ public class Episode5Tests : LauncherTest
         Assert.False(Shown("Kluis.Orb1_Ava"));
         Host.Run(2.5f);
         Assert.True(Shown("Kluis.AvaHoofd1"));
+        Assert.True(Shown("Kluis.Trix3"));
         foreach (var orb in new[] { "Kluis.Orb2_Nino", "Kluis.Orb3_Trix", "Kluis.Orb4_Donder" })
         {
             Assert.True(Tap(orb), orb);
             Host.Run(3f);
         }
+        Assert.True(Shown("Kluis.Trix4") && !Shown("Kluis.Trix3"));
         Assert.True(Shown("Kluis.SceneC"));
         Host.Run(0.5f);
         Assert.False(Shown("Kluis.Orb0_Donder"));
@@ -103,15 +105,19 @@ public class Episode5Tests : LauncherTest
         Assert.True(Shown("Computer.SceneB") && Shown("Computer.B_Nino1"));
         Host.Run(3f);
         Assert.True(Shown("Computer.Trix2") && Shown("Computer.Ava2"));
-        foreach (var orb in new[] { "Computer.Orb2_Toetsenbord", "Computer.Orb3_Computer", "Computer.Orb4_Trix" })
+        foreach (var (orb, first, second) in new[] { ("Computer.Orb2_Toetsenbord", "Typ op het toetsenbord.", "Gelukt!"),
+                     ("Computer.Orb3_Computer", "Nu het internet op.", "Klik nog eens."), ("Computer.Orb4_Trix", "Wat een sites.", "Pas op!"),
+                     ("Computer.Orb5_Trix", "Veilig surfen.", "Dat leren we.") })
         {
             Assert.True(Tap(orb), orb);
-            Host.Run(3f);
+            Host.Run(0.5f);
+            Assert.Equal(first, PromptText);
+            Host.Run(1f);
+            Assert.Equal(second, PromptText);
+            Host.Run(1.5f);
         }
         Assert.True(Shown("Computer.SceneD"));
         Assert.False(Shown("Computer.AvaArmen") || Shown("Computer.SceneClose"));
-        Assert.True(Tap("Computer.Orb5_Trix"));
-        Host.Run(3f);
         Assert.True(Tap("Computer.Orb6_Nino"));
         Host.Run(1f);
         Assert.Equal("Internet(Clone)", Scene);
@@ -158,15 +164,17 @@ public class Episode5Tests : LauncherTest
     public void PromptShowsEachLineAtItsSpeakerAndSkipsSpeakersNotInTheShot()
     {
         Goto(GameMaster.Scene.kluis);
-        var script = Episode4Scene.Script("Test", 3f, (0f, Actor.Ava, "Een$twee"), (1f, Actor.Niño, "Drie"), (2f, Actor.Mamavogel, "Vier"));
+        var script = Episode4Scene.Script("Test", 3f, (0f, Actor.Trix, "Een$twee"), (1f, Actor.Niño, "Drie"), (2f, Actor.Mamavogel, "Vier"));
         int completed = 0;
         ScriptPlayer.current.PlayDialogue(script, () => completed++);
+        // The shot with Trix comes up right after the call, as Scene2Manager switches shots: the first line is due then.
+        GameObject.Find("Kluis(Clone)").GetComponentsInChildren<Transform>(true).Single(t => t.name == "Kluis.SceneB").gameObject.SetActive(true);
         Host.Step();
         var panel = GameObject.Find("Prompt.Panel");
         Assert.Equal("Een" + System.Environment.NewLine + "twee", PromptText);
-        Assert.Equal("AvaBg", panel.GetComponent<Image>().sprite.name);
-        Assert.Equal(0f, panel.GetComponent<RectTransform>().pivot.x);
-        Assert.Equal(GameObject.Find("Kluis.Ava").transform.position, panel.transform.position);
+        Assert.Equal("TrixBg", panel.GetComponent<Image>().sprite.name);
+        Assert.Equal(0.5f, panel.GetComponent<RectTransform>().pivot.x);
+        Assert.Equal(GameObject.Find("Kluis.Trix").transform.position, panel.transform.position);
         Assert.True(ScriptPlayer.current.IsBusy());
         Host.Run(1.5f);
         Assert.Equal("Drie", PromptText);
@@ -202,5 +210,13 @@ public class Episode5Tests : LauncherTest
         Host.Step();
         Assert.True(Click("Donder"));
         Assert.Equal("Ssst! Luister!", DonderText);
+
+        // With no orb primed and no dialogue, the line the scene set when it showed.
+        Goto(GameMaster.Scene.internet);
+        Host.Run(2f);
+        Assert.True(Click("Donder"));
+        Assert.Equal("Surf veilig!", DonderText);
+        Host.Run(0.5f);
+        Assert.True(voice.isPlaying);
     }
 }

@@ -7,7 +7,7 @@ namespace IxneRiaEP5 {
 
     /// <summary>
     /// Plays one voiced dialogue at a time. Each line shows in the dialogue prompt at the speaker of
-    /// the shot, spaced by the timestamp differences; the callback runs once the voice-over ends.
+    /// the shot up at its timestamp; the callback runs once the voice-over ends.
     /// </summary>
     public class ScriptPlayer : MonoBehaviour
     {
@@ -46,9 +46,10 @@ namespace IxneRiaEP5 {
             for (int i = 0; i < script.ScriptLines.Count; i++)
             {
                 ScriptLine line = script.ScriptLines[i];
-                // The first line shows at once, each later one after the gap to the line before.
-                if (i != 0)
-                    yield return new WaitForSeconds(line.Timestamp - script.ScriptLines[i - 1].Timestamp);
+                // Each line waits for its timestamp, the first from the start, so it shows at the
+                // speaker of the shot that is up then, also when the caller switches shots right
+                // after PlayDialogue.
+                yield return new WaitForSeconds(line.Timestamp - (i == 0 ? 0f : script.ScriptLines[i - 1].Timestamp));
 
                 if (line.Line != string.Empty)
                 {
