@@ -55,7 +55,9 @@ public static class ExperimentScene
         }
         var items = Enumerable.Range(1, 4).Select(n => Item(n, slots[n - 1].transform.position, table.transform)).ToList();
         var windows = new[] { Ui("Experiment.NotAllItems"), Ui("Experiment.AllItems") };
-        Obj("Placer").Add<ExperimentItemPlacer>("_items", items, "_notAllItemWindow", windows[0], "_allItemsWindow", windows[1]);
+        // Appisode 3's placer lists item 3 second, so the two items its scenes give fail together ("1.3").
+        var listed = appisode == 3 ? List(items[0], items[2], items[1], items[3]) : items;
+        Obj("Placer").Add<ExperimentItemPlacer>("_items", listed, "_notAllItemWindow", windows[0], "_allItemsWindow", windows[1]);
 
         var directory = new[] { 5, 6 }.Select(n => Host.MakePrefab(Item(n, Vector3.zero, null)).GetComponent<ExperimentItem>()).ToList();
         var sequence = Obj("Sequence");

@@ -24,26 +24,28 @@ public class ExperimentTests : AppisodeTest
 
     private static ExperimentItem Item(string name) => GameObject.Find(name)?.GetComponent<ExperimentItem>();
 
+    /// <summary>The placer keeps as many of its listed items as were collected; appisode 3 lists item 3 second.</summary>
     [Theory]
-    [InlineData(1)]
-    [InlineData(2)]
-    [InlineData(3)]
-    public void OnlyCollectedItemsStayAndDraggingWaitsForTheStart(int appisode)
+    [InlineData(1, 2)]
+    [InlineData(2, 2)]
+    [InlineData(3, 3)]
+    public void OnlyCollectedItemsStayAndDraggingWaitsForTheStart(int appisode, int second)
     {
         OpenExperiment(appisode, 2);
-        Assert.Null(GameObject.Find("Item3"));
+        int gone = 5 - second;
+        Assert.Null(GameObject.Find("Item" + gone));
         Assert.Null(GameObject.Find("Item4"));
-        Assert.True(GameObject.Find("Slot2").GetComponent<SpriteRenderer>().enabled);
+        Assert.True(GameObject.Find("Slot" + (gone - 1)).GetComponent<SpriteRenderer>().enabled);
         Assert.True(Shown("Experiment.NotAllItems"));
         Assert.False(Shown("Experiment.AllItems"));
         Assert.Equal("Slot0", Item("Item1").Slot.name);
         Assert.Equal(0, GameObject.Find("Item1").GetComponent<SpriteRenderer>().sortingOrder);
         Assert.False(Shown("Experiment.Retry"));
 
-        var before = GameObject.Find("Item2").transform.position;
-        DragOnto("Item2", "Item1");
+        var before = GameObject.Find("Item" + second).transform.position;
+        DragOnto("Item" + second, "Item1");
         Host.Run(0.5f);
-        Assert.Equal(before, GameObject.Find("Item2").transform.position);
+        Assert.Equal(before, GameObject.Find("Item" + second).transform.position);
 
         StartExperiment();
         Assert.False(Shown("Experiment.StartDialogue"));
@@ -51,10 +53,10 @@ public class ExperimentTests : AppisodeTest
         Assert.Equal(4f, Camera.main.orthographicSize, 2);
         Assert.Equal("SlideOut", State("Inventory"));
         Assert.Equal("button1", GameObject.Find("SoundManager").GetComponent<AudioSource>().clip.name);
-        DragOnto("Item2", "Slot2");
+        DragOnto("Item" + second, "Slot" + (gone - 1));
         Host.Run(0.3f);
-        Assert.Equal("Slot2", Item("Item2").Slot.name);
-        Assert.Equal(GameObject.Find("Slot2").transform.position.x, GameObject.Find("Item2").transform.position.x, 2);
+        Assert.Equal("Slot" + (gone - 1), Item("Item" + second).Slot.name);
+        Assert.Equal(GameObject.Find("Slot" + (gone - 1)).transform.position.x, GameObject.Find("Item" + second).transform.position.x, 2);
     }
 
     [Theory]
@@ -113,6 +115,28 @@ public class ExperimentTests : AppisodeTest
         Assert.Equal("Oei, kapot.", GameObject.Find("Donder.Text").GetComponent<Text>().text);
         Host.Run(3.1f);
         Assert.Equal("A1_fail1", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void AppisodeThreesTwoItemsCollectedByPlayFailTogetherAndRetryReturnsToTheExperiment()
+    {
+        Open(3);
+        Drop(50);
+        Host.Run(0.5f);
+        Assert.True(Click("Inventory.2"));
+        Host.Run(0.5f);
+        Drop(50);
+        Host.Run(0.5f);
+        Assert.True(Click("Inventory.3"));
+        Host.Run(0.5f);
+        StartExperiment();
+        DragOnto("Item3", "Item1");
+        Assert.Equal("Oei, kapot.", DonderText);
+        Host.Run(3.1f);
+        Assert.Equal("A3_fail1", SceneManager.GetActiveScene().name);
+        Assert.True(Click("End.Retry"));
+        Host.Run(0.5f);
+        Assert.Equal("A3_experiment", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
