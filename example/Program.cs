@@ -69,7 +69,7 @@ public static class Program
                 Host.CameraFrame(new Color32[16 * 16], 16, 16);
                 break;
             case "tilt":
-                var tilt = string.Join(' ', parts.Skip(1)).Split(' ').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                var tilt = Numbers(parts[1] + " " + parts[2]);
                 Host.Acceleration(new Vector3(tilt[0], tilt[1], tilt[2]));
                 break;
             case "type":
@@ -117,7 +117,7 @@ public static class Program
         bool taken = button != null ? Host.Click(button) : Host.Press(go);
         if (!taken) Console.WriteLine("? " + name + " takes no input now");
         if (button != null || !taken) return;
-        var by = (drag ?? "0 0").Split(' ').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+        var by = Numbers(drag ?? "0 0");
         var start = Input.mousePosition;
         for (int i = 1; i <= 10; i++)
         {
@@ -126,6 +126,8 @@ public static class Program
         }
         Host.Release();
     }
+
+    private static float[] Numbers(string text) => text.Split(' ').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
 
     /// <summary>Prints the scene, the views shown and the texts on screen.</summary>
     private static void Report()
