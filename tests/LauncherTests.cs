@@ -43,6 +43,15 @@ public class LauncherTests : LauncherTest
         Host.Run(1f);
         Assert.True(Shown("CodeChoiceView"));
         Assert.False(Shown("PopupView") || Shown("BootScreen"));
+
+        // A retry that fails at once shows the popup again, and the next OK runs its new callback.
+        var retries = 0;
+        UIManager.Instance.ShowView<UIPopupView>().Callback = () => UIManager.Instance.ShowView<UIPopupView>().Callback = () => retries++;
+        Host.Run(1f);
+        Assert.True(Click("Popup.Ok"));
+        Host.Run(1f);
+        Assert.True(Click("Popup.Ok"));
+        Assert.Equal(1, retries);
     }
 
     [Fact]
@@ -216,6 +225,11 @@ public class LauncherTests : LauncherTest
         Unlock("episode5");
         Assert.True(Click("episode5.Download"));
         Host.Run(0.5f);
+        Assert.True(Click("episode5.Open"));
+        UIManager.Instance.HideView<UITransitionView>();
+        Host.Run(1f);
+        Assert.Equal(MainMenuScene.Name, SceneManager.GetActiveScene().name);
+
         Assert.True(Click("episode5.Open"));
         var theme = GameObject.Find("ThemeMusic").GetComponent<AudioSource>();
         Host.Run(0.2f);

@@ -55,6 +55,7 @@ namespace RalviTra.IxneRia.UI
 
       if(episode.State == Episode.EpisodeState.Downloading)
       {
+        episode.DownloadDoneEvent -= EpisodeDownloading;
         episode.DownloadDoneEvent += EpisodeDownloading;
       }
     }

@@ -53,10 +53,12 @@ namespace RalviTra.IxneRia.UI
                 return;
             }
 
-            Callback();
-            // The callback is cleared after it runs, so a second OK press does not repeat it, for
-            // example by retrying the connection twice.
+            // The callback is cleared before it runs, so a second OK press does not repeat it, for
+            // example by retrying the connection twice, and a callback that shows this popup again
+            // keeps the new one it sets.
+            var callback = Callback;
             Callback = null;
+            callback();
         }
     }
 }

@@ -41,9 +41,9 @@ namespace RalviTra.IxneRia.UI
         }
 
         /// <summary>
-        /// UIView runs this coroutine after Hide animations too, and this override also calls
-        /// StartEpisode then. With an immediate Show or no Animator it never runs, so the episode
-        /// does not start.
+        /// UIView runs this coroutine after Hide animations too, but a Hide ends by deactivating
+        /// the view, which stops it before StartEpisode. With an immediate Show or no Animator it
+        /// never runs, so the episode does not start.
         /// </summary>
         protected override IEnumerator WaitForAnimation()
         {
