@@ -218,5 +218,22 @@ public class Episode5Tests : LauncherTest
         Assert.Equal("Surf veilig!", DonderText);
         Host.Run(0.5f);
         Assert.True(voice.isPlaying);
+
+        // A spoken line's callback runs once, and a click stops the spoken line for good.
+        Host.Run(1f);
+        completed = 0;
+        DonderSpeaker.current.DonderCompleteEvent = () => completed++;
+        DonderSpeaker.current.SpeakDonderScriptLine(Episode4Scene.Line("Said1", "Een"));
+        Host.Run(1.6f);
+        DonderSpeaker.current.SpeakDonderScriptLine(Episode4Scene.Line("Said2", "Twee"));
+        Host.Run(1.6f);
+        Assert.Equal(1, completed);
+        DonderSpeaker.current.SpeakDonderScriptLine(Episode4Scene.Line("Said3", "Drie"));
+        Host.Run(0.5f);
+        Assert.True(Click("Donder"));
+        Assert.True(Click("Donder"));
+        Host.Run(1f);
+        Assert.Equal("SlideIn", State("Donder.Bubble"));
+        Assert.True(voice.isPlaying);
     }
 }

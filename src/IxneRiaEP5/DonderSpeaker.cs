@@ -178,11 +178,11 @@ namespace IxneRiaEP5
 
         public void SpeakDonderScriptLine(DonderScript line)
         {
-            // Cuts off any playing voice. InstantPlayLine also stops a routine that a click
-            // started.
+            // Cuts off any playing voice. InstantPlayLine also stops the routine that a click or
+            // an earlier line started, and Stop ends this one.
             VOSource.Stop(); // stop old snlop
             playing = true;
-            StartCoroutine(InstantPlayLine(line));
+            playingRoutine = StartCoroutine(InstantPlayLine(line));
         }
 
         IEnumerator InstantPlayLine(DonderScript line)
@@ -190,7 +190,7 @@ namespace IxneRiaEP5
             if (playingRoutine != null)
                 StopCoroutine(playingRoutine);
             //set text
-            Textfield.text = line.Line;
+            Textfield.text = line.Line.Replace("$", System.Environment.NewLine);
             BubbleAnimator.Play("SlideIn");
             yield return new WaitForSeconds(0.2f);
 
@@ -232,6 +232,7 @@ namespace IxneRiaEP5
             if (DonderCompleteEvent != null)
             {
                 DonderCompleteEvent();
+                DonderCompleteEvent = null;
             }
         }
         #endregion
