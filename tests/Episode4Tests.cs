@@ -162,16 +162,19 @@ public class Episode4Tests : LauncherTest
         var camera = Camera.main.transform;
         float before = camera.position.x;
         Assert.True(Host.Press(GameObject.Find("Panorama.SwipeArea")));
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < 3; i++)
         {
             Host.Pointer(Input.mousePosition + new Vector3(100, 0, 0));
             Host.Step();
         }
         Host.Release();
-        Assert.True(camera.position.x > before + 2);
+        float released = camera.position.x;
+        Assert.True(released > before + 2);
         Host.Step();
         Assert.Equal(new[] { "Daar ligt een boek." }, Bubbles);
         Host.Run(3.5f);
+        // Released, the camera coasts on by the last move, fading out over the falloff time.
+        Assert.InRange(camera.position.x - released, 12f, 13f);
 
         Assert.True(Tap("Panorama.Item.Wol"));
         Host.Run(0.3f);
@@ -187,7 +190,10 @@ public class Episode4Tests : LauncherTest
 
         foreach (var item in new[] { "Lint", "Touw", "Vislijn", "Wol" })
         {
+            var tapped = GameObject.Find("Panorama.Item." + item).transform.position;
             Assert.True(Tap("Panorama.Item." + item));
+            // The item flies to its slot from where it was tapped.
+            Assert.True(Vector3.Distance(tapped, GameObject.Find("FloatingItem(Clone)").transform.position) < 0.5f);
             Host.Run(3.2f);
             Assert.False(Shown("Panorama.Item." + item));
             Assert.Equal(item + " icon", GameObject.Find("Panorama.Slot." + item).GetComponent<Image>().sprite.name);
@@ -288,6 +294,24 @@ public class Episode4Tests : LauncherTest
         Assert.Equal(1, PlayerPrefs.GetInt("mute"));
         Assert.True(voice.mute);
         Assert.Equal("unmute", GameObject.Find("Mute").GetComponent<Image>().sprite.name);
+
+        // While a dialogue plays, a click says the Shh line for as long as the Shh clip lasts.
+        DonderSpeaker.current.SetDonderScriptLine(Episode4Scene.Line("Long", "Lang", 3f));
+        ScriptPlayer.current.PlayDialogue(Episode4Scene.Script("Talk", 3f, (0f, ScriptLine.ScriptActor.Ava, "Een")), new UnityEvent());
+        Assert.True(Click("Donder"));
+        Host.Run(1.6f);
+        Assert.Equal("Ssst! Luister!", DonderText);
+        Assert.Equal("SlideOut", State("Donder.Bubble"));
+
+        // Stop ends a spoken line for good: its completion event does not fire.
+        Host.Run(2f);
+        int completed = 0;
+        DonderSpeaker.current.DonderCompleteEvent.AddListener(() => completed++);
+        DonderSpeaker.current.SpeakDonderScriptLine(Episode4Scene.Line("Said", "Gezegd"));
+        Host.Run(0.5f);
+        DonderSpeaker.current.Stop();
+        Host.Run(1.5f);
+        Assert.Equal(0, completed);
     }
 
     [Fact]
@@ -298,6 +322,11 @@ public class Episode4Tests : LauncherTest
         int completed = 0;
         var done = new UnityEvent();
         done.AddListener(() => completed++);
+        ScriptPlayer.current.PlayDialogue(Episode4Scene.Script("One", 1f, (0f, ScriptLine.ScriptActor.Ava, "Alleen")), done);
+        Host.Run(2.2f);
+        Assert.Equal(1, completed);
+        Assert.False(Shown("Dialogue.Skip"));
+
         ScriptPlayer.current.PlayDialogue(script, done);
         Assert.Equal(new[] { "Een" }, Bubbles);
         Assert.True(Shown("Avatar.Ava"));
@@ -307,16 +336,16 @@ public class Episode4Tests : LauncherTest
         Assert.Equal(new[] { "Twee", "Drie" }, Bubbles);
         Assert.True(Shown("Avatar.Samen") && Shown("Avatar.Donder"));
         Host.Run(1f);
-        Assert.Equal(0, completed);
-        Host.Run(0.2f);
         Assert.Equal(1, completed);
+        Host.Run(0.2f);
+        Assert.Equal(2, completed);
         Assert.Empty(Bubbles);
 
         ScriptPlayer.current.PlayDialogue(script, done);
         Host.Run(0.5f);
         Assert.True(Click("Dialogue.Skip"));
         Host.Step();
-        Assert.Equal(2, completed);
+        Assert.Equal(3, completed);
         Assert.Empty(Bubbles);
         Assert.False(Shown("Dialogue.Skip"));
     }
@@ -345,5 +374,10 @@ public class Episode4Tests : LauncherTest
         Assert.Equal(2, output.ScriptLines.Count);
         Assert.Equal((0.5f, ScriptLine.ScriptActor.Ava, "Hallo, Trix"), (output.ScriptLines[0].Timestamp, output.ScriptLines[0].Actor, output.ScriptLines[0].Line));
         Assert.Equal((2f, ScriptLine.ScriptActor.Trix, "Dag Ava\r"), (output.ScriptLines[1].Timestamp, output.ScriptLines[1].Actor, output.ScriptLines[1].Line));
+
+        // A quoted last field with nothing after it: LF endings, or the final row.
+        factory = Kit.Asset<DialogueScriptFactory>("Factory", "inputCSV", new TextAsset("1,A,1,Ava,\"Dag, Trix\"\n2,A,2,Trix,\"Hoi\""), "Output", output, "StartLine", 1, "EndLineIncl", 2);
+        typeof(DialogueScriptFactory).GetMethod("Convert", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(factory, null);
+        Assert.Equal(new[] { "Dag, Trix", "Hoi" }, output.ScriptLines.Select(l => l.Line));
     }
 }

@@ -47,8 +47,8 @@ namespace ZenroVio
                         remainingLine = remainingLine.Remove(0, 1);
                         //Until the associated closing is found, split in what the substring going until that closing tag
                         gridSquare.Add(remainingLine.Substring(0, remainingLine.IndexOf('"')));
-                        //Remove the string until the closing tag, and first comma
-                        remainingLine = remainingLine.Remove(0, remainingLine.IndexOf('"') + 2);
+                        //Remove the string until the closing tag, and first comma (none after the last field)
+                        remainingLine = remainingLine.Remove(0, System.Math.Min(remainingLine.IndexOf('"') + 2, remainingLine.Length));
                         Debug.Log("Grid square filled with quotes, " + gridSquare[gridSquare.Count - 1]);
                     }
                     //No Quotes

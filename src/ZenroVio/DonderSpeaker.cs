@@ -106,12 +106,12 @@ namespace ZenroVio
 
             yield return new WaitForSeconds(0.2f);
 
-            if (Busy ? ShhScript.VO : currentLine.VO)
+            if ((Busy || ScriptPlayer.current.IsBusy()) ? ShhScript.VO : currentLine.VO)
             {
                 VOSource.clip = (Busy || ScriptPlayer.current.IsBusy()) ? ShhScript.VO : currentLine.VO;
                 VOSource.Play();
 
-                float timer = Busy ? ShhScript.VO.length : currentLine.VO.length;
+                float timer = VOSource.clip.length;
 
                 // Counts down only while unpaused, so a pause extends the wait and the bubble
                 // stays until the full clip has played.
@@ -151,14 +151,14 @@ namespace ZenroVio
         }
 
         /// <summary>
-        /// Plays the given line at once and cuts off a clicked line. The completion event fires
-        /// just as it does for a clicked line.
+        /// Plays the given line at once and cuts off a clicked or earlier line; Stop ends it. The
+        /// completion event fires just as it does for a clicked line.
         /// </summary>
         public void SpeakDonderScriptLine(DonderScript line)
         {
             VOSource.Stop();
             playing = true;
-            StartCoroutine(InstantPlayLine(line));
+            playingRoutine = StartCoroutine(InstantPlayLine(line));
         }
 
         private IEnumerator InstantPlayLine(DonderScript line)

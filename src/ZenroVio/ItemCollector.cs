@@ -206,11 +206,11 @@ namespace ZenroVio
             while(timer > 0f)
             {
                 timer -= Time.deltaTime;
-                // The slot position is read every frame. The offset scale timer / 0.2 falls from 5
-                // to 0 over about one second. For example, at timer 0.5 the item is 2.5 times (pos
-                // - slot) away from the slot.
+                // The slot position is read every frame. The offset scale timer falls from 1 to 0
+                // over about one second. For example, at timer 0.5 the item is halfway between the
+                // tap point and the slot.
                 this.floatingItemObj.transform.position = this.ItemSlots[item.InventoryIndex].transform.position 
-                    + (pos - this.ItemSlots[item.InventoryIndex].transform.position) / 0.2f * timer;
+                    + (pos - this.ItemSlots[item.InventoryIndex].transform.position) * timer;
                 yield return null;
             }
             GameObject.Destroy(this.floatingItemObj);

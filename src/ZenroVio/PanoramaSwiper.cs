@@ -134,9 +134,9 @@ namespace ZenroVio
                 this.FalloffTimer -= Time.deltaTime;
                 float x = this.CameraTransform.position.x;
                 x += this.FalloffLastMove * (this.FalloffTimer / this.FalloffTime);
-                x = Mathf.Clamp(x + this.FalloffLastMove * (this.FalloffTimer / this.FalloffTime), this.LeftMost.position.x + this.HalfCameraWidth, this.RightMost.position.x - this.HalfCameraWidth);
+                x = Mathf.Clamp(x, this.LeftMost.position.x + this.HalfCameraWidth, this.RightMost.position.x - this.HalfCameraWidth);
 
-                float percentage = (this.CameraTransform.position.x - this.BathroomStartPos.x) / (this.RightMost.position.x - this.BathroomStartPos.x);
+                float percentage = (x - this.BathroomStartPos.x) / (this.RightMost.position.x - this.BathroomStartPos.x);
                 this.bathroom.transform.position = this.BathroomStartPos + new Vector3((this.RightMostBathroom.position.x - this.BathroomStartPos.x) * percentage, 0, 0);
                 this.CameraTransform.position = new Vector3(x, this.CameraTransform.position.y, this.CameraTransform.position.z);
 

@@ -55,6 +55,7 @@ namespace ZenroVio
             {
                 StopCoroutine(sceneItertor);
             }
+            DonderSpeaker.current.DonderCompleteEvent.RemoveListener(SwapDonderUILine);
             DonderSpeaker.current.SetShh(false);
         }
 

@@ -185,8 +185,15 @@ namespace ZenroVio
                 }
                 yield return null;
             }
-            primary.SlideOutFromPrimary();
-            secondary.SlideOut();
+            // A script with one shown line leaves no secondary bubble, and one with none no primary.
+            if (primary != null)
+            {
+                primary.SlideOutFromPrimary();
+            }
+            if (secondary != null)
+            {
+                secondary.SlideOut();
+            }
 
             SkipDialogueBtn.SetActive(false);
 
