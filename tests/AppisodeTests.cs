@@ -40,6 +40,32 @@ public class AppisodeTests : AppisodeTest
         Assert.DoesNotContain(GameObject.Find("Inventory").GetComponent<Animator>().GetCurrentAnimatorClipInfo(0), c => c.clip.name == "SlideIn");
         Host.Run(2.1f);
         Assert.Equal("SlideIn", State("Inventory"));
+
+        // A replacement actor keeps its name when the one it replaced goes.
+        var trix = GameObject.Find("Trix");
+        Object.Instantiate(trix).name = "Trix";
+        Object.DestroyImmediate(trix);
+        Host.Step();
+        Actor.Speak("Trix", "Hoi", 1f);
+        Assert.Equal("Hoi", Bubble);
+
+        // In scene 2: a row naming a clip without a timestamp plays the whole clip, and a row
+        // naming a clip the database lacks still shows its line, for a second, and play goes on.
+        var manager = GameObject.Find("DialogueManager").GetComponent<MonoBehaviour>();
+        var sheet = manager.GetType().GetField("_file", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(manager);
+        var rows = (object[])sheet.GetType().GetField("dataArray").GetValue(sheet);
+        rows[4].GetType().GetProperty("Timestamp").SetValue(rows[4], "");
+        rows[5].GetType().GetProperty("Filename").SetValue(rows[5], "missing");
+        Open(appisode, 2);
+        Host.Run(0.3f);
+        Assert.True(DialogueAudio.isPlaying);
+        Host.Run(6.5f);
+        Assert.True(DialogueAudio.isPlaying);
+        Host.Run(0.5f);
+        Assert.True(Tap("Trix"));
+        Assert.Equal("Tik op\nmij.", Bubble);
+        Host.Run(2.5f);
+        Assert.Equal("Zoek het\nvoorwerp.", Bubble);
     }
 
     [Theory]
@@ -67,6 +93,11 @@ public class AppisodeTests : AppisodeTest
         Assert.Equal("Ssst! Luister!", DonderText);
         Assert.True(Click("Quit.Resume"));
         Assert.True(Host.RunUntil(() => DonderText == "Ga naar de volgende plek.", 20f));
+
+        // A scene without tips puts up no empty bubble when the idle time is up.
+        Open(appisode, AppisodeScenes.Experiment);
+        Host.Run(12.5f);
+        Assert.False(Shown("Donder.Panel"));
     }
 
     [Fact]
@@ -135,6 +166,13 @@ public class AppisodeTests : AppisodeTest
         Assert.True(Click("Intro.Start"));
         Host.Run(0.5f);
         Assert.Equal("A2_1", SceneManager.GetActiveScene().name);
+
+        // Appisode 1's intro asks for its next scene once.
+        SceneManager.LoadScene(AppisodeScenes.Names(1)[0]);
+        Host.Step();
+        Host.Set(Object.FindObjectOfType<Exception_A1_Intro>(), "_sceneToLoad", "A1_missing");
+        Host.Run(6f);
+        Assert.Single(Host.Logs, l => l.Contains("A1_missing"));
     }
 
     [Fact]

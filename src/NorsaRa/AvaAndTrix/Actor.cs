@@ -24,7 +24,9 @@ namespace NorsaRa.AvaAndTrix
         
         private void Awake()
         {
-            // Reregister input for new, potentially not disabused (:p) instance.
+            // Reregister input for new, potentially not disabused (:p) instance. ForceRegister runs
+            // this again, so the handler is removed first to stay subscribed once.
+            SceneManager.sceneLoaded -= SceneLoaded;
             SceneManager.sceneLoaded += SceneLoaded;
             
             if (_actorDirectory == null)
@@ -51,7 +53,11 @@ namespace NorsaRa.AvaAndTrix
         private void OnDestroy()
         {
             SceneManager.sceneLoaded -= SceneLoaded;
-            _actorDirectory.Remove(_actorName);
+            // A replacement that took over the name keeps its entry.
+            if (_actorDirectory.ContainsKey(_actorName) && _actorDirectory[_actorName] == this)
+            {
+                _actorDirectory.Remove(_actorName);
+            }
         }
 
         /// <summary>

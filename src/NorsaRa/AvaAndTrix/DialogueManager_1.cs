@@ -286,7 +286,7 @@ namespace NorsaRa.AvaAndTrix
             float tempTime = 0;
             
             //Set Timestamp/audiofile
-            if (currentdata.Timestamp != string.Empty && currentdata.Filename != string.Empty)
+            if (currentdata.Filename != string.Empty)
             {
                 AudioClip clip = _audioDB.GetAudioClip(currentdata.Filename);
                 if (clip == null)
@@ -301,11 +301,11 @@ namespace NorsaRa.AvaAndTrix
                    )
                 { tempTime = (TimestampToFloat(nextdata.Timestamp) - TimestampToFloat(currentdata.Timestamp)) ;
                     
-                } else if (currentdata.Timestamp != string.Empty)
+                } else if (clip != null && currentdata.Timestamp != string.Empty)
                 {
                     tempTime = clip.length - TimestampToFloat(currentdata.Timestamp);
                 }
-                else
+                else if (clip != null)
                 {
                     tempTime = clip.length;
                 }
@@ -317,7 +317,7 @@ namespace NorsaRa.AvaAndTrix
                 }
 
                 _audioSource.clip = clip;
-                _audioSource.time = TimestampToFloat(currentdata.Timestamp);
+                _audioSource.time = currentdata.Timestamp != string.Empty ? TimestampToFloat(currentdata.Timestamp) : 0;
                 _audioSource.UnPause();
                 _audioSource.Play();
                 _playingAudio = true;
@@ -326,7 +326,7 @@ namespace NorsaRa.AvaAndTrix
                 // the clip plays on.
                 if (!lastdata && samefile)
                 {
-                    _audioSource.SetScheduledEndTime(_audioSource.time+tempTime+AudioSettings.dspTime);
+                    _audioSource.SetScheduledEndTime(tempTime+AudioSettings.dspTime);
                 }
             }
 

@@ -235,7 +235,7 @@ namespace NorsaRa.AvaAndTrix {
 			float length = 0;
 
 
-			if (line.Timestamp != string.Empty && line.Filename != string.Empty) {
+			if (line.Filename != string.Empty) {
 				AudioClip clip = _audioDB.GetAudioClip(line.Filename);
 				if (clip == null) {
 					Debug.LogError("Dialogue clip not found: Dialogue/" + line.Filename);
@@ -245,9 +245,9 @@ namespace NorsaRa.AvaAndTrix {
 					// Lines that share a file are cut at the next line's timestamp, so "0:10.0"
 					// followed by "0:14.5" plays 4.5 seconds.
 					length = TimestampToFloat(nextLine.Timestamp) - TimestampToFloat(line.Timestamp);
-				} else if (line.Timestamp != string.Empty) {
+				} else if (clip != null && line.Timestamp != string.Empty) {
 					length = clip.length - TimestampToFloat(line.Timestamp);
-				} else {
+				} else if (clip != null) {
 					length = clip.length;
 				}
 
@@ -256,7 +256,7 @@ namespace NorsaRa.AvaAndTrix {
 				if (length == 0)
 					length = 1;
 				_audioSource.clip = clip;
-				_audioSource.time = TimestampToFloat(line.Timestamp);
+				_audioSource.time = line.Timestamp != string.Empty ? TimestampToFloat(line.Timestamp) : 0;
 				_audioSource.UnPause();
 				_audioSource.Play();
 				_playingAudio = true;
@@ -264,7 +264,7 @@ namespace NorsaRa.AvaAndTrix {
 				if (!isLastLine && nextLineIsSameFile) {
 					// The scheduled end stops this segment before the next line's audio in the
 					// same file starts playing.
-					_audioSource.SetScheduledEndTime(_audioSource.time + length + AudioSettings.dspTime);
+					_audioSource.SetScheduledEndTime(length + AudioSettings.dspTime);
 				}
 			}
 

@@ -221,7 +221,7 @@ private void ReadLine()
     }
 
     // An empty scene or a finished list leaves State as it was.
-    if (_currentSceneData.Count == _sheetLineNum || _currentSceneData.Count == 0)
+    if (_currentSceneData.Count <= _sheetLineNum || _currentSceneData.Count == 0)
     {
         return; // We're at the end of the dialogue
     }
@@ -302,9 +302,9 @@ private void PlayDialogue()
 
     float clipLength = 0f;
 
-    // Audio plays only when both Timestamp and Filename are set. Otherwise clipLength stays 0 and
-    // only text is shown.
-    if (currentData.Timestamp != string.Empty && currentData.Filename != string.Empty)
+    // Audio plays when Filename is set, from Timestamp or else the whole clip. Otherwise, or with a
+    // clip missing from the database, clipLength stays 0 and only text is shown.
+    if (currentData.Filename != string.Empty)
     {
         AudioClip currentClip = _audioDB.GetAudioClip(currentData.Filename);
 
@@ -318,11 +318,11 @@ private void PlayDialogue()
             // For example, "0:02.5" followed by "0:05.0" in the same file gives a 2.5 s segment.
             clipLength = TimestampToFloat(nextData.Timestamp) - TimestampToFloat(currentData.Timestamp);
         }
-        else if (currentData.Timestamp != string.Empty)
+        else if (currentClip != null && currentData.Timestamp != string.Empty)
         {
             clipLength = currentClip.length - TimestampToFloat(currentData.Timestamp);
         }
-        else
+        else if (currentClip != null)
         {
             clipLength = currentClip.length;
         }
@@ -335,7 +335,7 @@ private void PlayDialogue()
 
         _audioSource.clip = currentClip;
         // Set before Play so playback starts at the row's offset in the clip.
-        _audioSource.time = TimestampToFloat(currentData.Timestamp);
+        _audioSource.time = currentData.Timestamp != string.Empty ? TimestampToFloat(currentData.Timestamp) : 0;
         _audioSource.UnPause();
         _audioSource.Play();
 
@@ -348,7 +348,7 @@ private void PlayDialogue()
         //(vanuit de stream in de volgende regel te gaan kijken)
         if (!endOfData && sameAudio)
         {
-            _audioSource.SetScheduledEndTime(_audioSource.time + clipLength + AudioSettings.dspTime);
+            _audioSource.SetScheduledEndTime(clipLength + AudioSettings.dspTime);
         }
     }
 

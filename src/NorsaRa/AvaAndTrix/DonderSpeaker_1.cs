@@ -75,7 +75,7 @@ namespace NorsaRa.AvaAndTrix
             _audioSource = GetComponent<AudioSource>();
             LoadDonderConvo();
             _instance._speachPanel.SetActive(false);
-            _suspended = !SceneInfo.Instance.IdleTips;
+            _suspended = !SceneInfo.Instance || !SceneInfo.Instance.IdleTips;
 
             _initialized = true;
         }
@@ -101,7 +101,7 @@ namespace NorsaRa.AvaAndTrix
             _instance._text.color = new Color(0, 0, 0, 0);
             _instance._speachPanel.GetComponent<Image>().color = new Color(1, 1, 1, 0);
 
-            _suspended = !SceneInfo.Instance.IdleTips;
+            _suspended = !SceneInfo.Instance || !SceneInfo.Instance.IdleTips;
 
             CancelInvoke();
         }
@@ -119,7 +119,11 @@ namespace NorsaRa.AvaAndTrix
                     _instance._speachPanel.GetComponent<Image>().DOFade(0, 0.2f);
                     _instance._text.DOFade(0, 0.2f).OnComplete(() =>
                     {
-                        _instance._speachPanel.SetActive(false);
+                        // A bubble shown during the fade keeps its panel.
+                        if (_instance._timer <= 0)
+                        {
+                            _instance._speachPanel.SetActive(false);
+                        }
                     });
                 }
             }
@@ -211,8 +215,6 @@ namespace NorsaRa.AvaAndTrix
                 _instance = this;
             }
 
-            _instance._speachPanel.SetActive(true);
-
 			if (DialogueManager_1.Instance.State == DialogueManager_1.DialogueState.waitfornextline || DialogueManager_1.Instance.State == DialogueManager_1.DialogueState.pause)
 			{
 				Debug.Log ("sst tip");
@@ -252,6 +254,8 @@ namespace NorsaRa.AvaAndTrix
 				}
 			}
             
+            // Activated only once there is a line, so a scene without tips leaves no panel up.
+            _instance._speachPanel.SetActive(true);
             _instance._text.color = new Color(0, 0, 0, 0);
             _instance._text.DOFade(1, 0.2f);
             _instance._speachPanel.GetComponent<Image>().color = new Color(1, 1, 1, 0);

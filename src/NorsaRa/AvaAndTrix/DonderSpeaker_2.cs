@@ -105,7 +105,7 @@ namespace NorsaRa.AvaAndTrix
 
             // This runs after LoadDonderConvo, so the scene's IdleTips flag decides suspension
             // even when the table had no rows. SpeakTip then only logs a warning.
-            _suspended = !SceneInfo.Instance.IdleTips;
+            _suspended = !SceneInfo.Instance || !SceneInfo.Instance.IdleTips;
         }
 
         /// <summary>
@@ -140,7 +140,7 @@ namespace NorsaRa.AvaAndTrix
             // Alpha 0 on both the text and the panel hides the bubble even if a fade was still
             // running.
             _instance._speachPanel.GetComponent<Image>().color = new Color(1, 1, 1, 0);
-            _suspended = !SceneInfo.Instance.IdleTips;
+            _suspended = !SceneInfo.Instance || !SceneInfo.Instance.IdleTips;
 
             // Drops pending ItemPickupSpeaker retries queued in the previous scene.
             CancelInvoke();
@@ -164,7 +164,8 @@ namespace NorsaRa.AvaAndTrix
                 {
                     _instance._speachPanel.GetComponent<Image>().DOFade(0, 0.2f);
                     // The panel is deactivated only after the 0.2 s text fade has finished.
-                    _instance._text.DOFade(0, 0.2f).OnComplete(() => { _instance._speachPanel.SetActive(false); });
+                    // A bubble shown during the fade keeps its panel.
+                    _instance._text.DOFade(0, 0.2f).OnComplete(() => { if (_instance._timer <= 0) _instance._speachPanel.SetActive(false); });
                 }
             }
 
@@ -266,7 +267,6 @@ namespace NorsaRa.AvaAndTrix
                 _instance = this;
             }
 
-            _instance._speachPanel.SetActive(true);
             DialogueManager_2.DialogueState state = DialogueManager_2.Instance.State;
 
             // If the player is in the startscreen dialog, Donder says "Listen up!".
@@ -329,6 +329,9 @@ namespace NorsaRa.AvaAndTrix
                     _instance._currentPostTip = 0;
                 }
             }
+
+            // Activated only once there is a line, so a scene without tips leaves no panel up.
+            _instance._speachPanel.SetActive(true);
 
             // FADE
             _instance._text.color = new Color(0, 0, 0, 0);

@@ -77,9 +77,9 @@ namespace NorsaRa.AvaAndTrix
             LoadDonderConvo();
             _instance._speachPanel.SetActive(false);
 
-            // Needs SceneInfo.Instance at Start. The IdleTips flag is read again on every scene
-            // load.
-            _suspended = !SceneInfo.Instance.IdleTips;
+            // Without a SceneInfo tips stay suspended. The IdleTips flag is read again on every
+            // scene load.
+            _suspended = !SceneInfo.Instance || !SceneInfo.Instance.IdleTips;
         }
 
         private void OnDestroy()
@@ -102,7 +102,7 @@ namespace NorsaRa.AvaAndTrix
             // Both start at zero alpha, and every speak call fades them up from 0.
             _instance._text.color                                    = new Color(0f, 0f, 0f, 0f);
             _instance._speachPanel.GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
-            _suspended                                               = !SceneInfo.Instance.IdleTips;
+            _suspended                                               = !SceneInfo.Instance || !SceneInfo.Instance.IdleTips;
 
             // Drops pending ItemPickupSpeaker retries left over from the previous scene.
             CancelInvoke();
@@ -120,7 +120,8 @@ namespace NorsaRa.AvaAndTrix
                 if (_timer <= 0f)
                 {
                     _instance._speachPanel.GetComponent<Image>().DOFade(0f, 0.2f);
-                    _instance._text.DOFade(0f, 0.2f).OnComplete(() => { _instance._speachPanel.SetActive(false); });
+                    // A bubble shown during the fade keeps its panel.
+                    _instance._text.DOFade(0f, 0.2f).OnComplete(() => { if (_instance._timer <= 0f) _instance._speachPanel.SetActive(false); });
                 }
             }
 
@@ -207,8 +208,6 @@ namespace NorsaRa.AvaAndTrix
                 _instance = this;
             }
 
-            _instance._speachPanel.SetActive(true);
-
             // While a line plays or a wait counts down, a fixed hush line shows instead. The clip
             // is null, so no voice plays.
             if (DialogueManager_3.Instance.State == DialogueManager_3.DialogueState.pause || DialogueManager_3.Instance.State == DialogueManager_3.DialogueState.waitfornextline)
@@ -257,6 +256,8 @@ namespace NorsaRa.AvaAndTrix
                 }
             }
 
+            // Activated only once there is a line, so a scene without tips leaves no panel up.
+            _instance._speachPanel.SetActive(true);
             _instance._text.color = new Color(0f, 0f, 0f, 0f);
             _instance._text.DOFade(1f, 0.2f);
             _instance._speachPanel.GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);

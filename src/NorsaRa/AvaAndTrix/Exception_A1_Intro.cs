@@ -19,7 +19,7 @@ namespace NorsaRa.AvaAndTrix
 
         /// <summary>
         /// Once _waitDuration seconds (default 5) have passed since this began updating, hands
-        /// _sceneToLoad to EpisodeManager.
+        /// _sceneToLoad to EpisodeManager, once.
         /// </summary>
         private void Update()
         {
@@ -27,6 +27,7 @@ namespace NorsaRa.AvaAndTrix
             if (_timer >= _waitDuration)
             {
                 EpisodeManager.Instance.LoadScene(_sceneToLoad, false);
+                enabled = false;
             }
         }
     }

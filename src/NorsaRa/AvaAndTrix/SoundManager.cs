@@ -105,9 +105,9 @@ public class SoundManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Fade down, hold, fade up, then leave the volume alone. Example: level 1, goal 0.3, start 10
+    /// Fade down, hold, fade up, then hold the base level. Example: level 1, goal 0.3, start 10
     /// s, duration 1, transition 0.2: volume is 0.65 at 10.1 s, 0.3 from 10.2 to 11 s, 0.65 at 11.1
-    /// s, and after 11.2 s Update stops writing, leaving the last faded value.
+    /// s, and 1 from 11.2 s.
     /// </summary>
     private void Update()
     {
@@ -130,6 +130,10 @@ public class SoundManager : MonoBehaviour {
             var lerp = (Time.time - _suppressionEndTime) / _suppressionTransitionDuration;
 
             _ambientSource.volume = Mathf.Lerp(_suppressionGoal, _ambientLevel, lerp);
+        }
+        else
+        {
+            _ambientSource.volume = _ambientLevel;
         }
     }
     
