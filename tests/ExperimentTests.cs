@@ -24,6 +24,17 @@ public class ExperimentTests : AppisodeTest
 
     private static ExperimentItem Item(string name) => GameObject.Find(name)?.GetComponent<ExperimentItem>();
 
+    private static GameObject InSlot(string slot) => GameObject.Find(slot).GetComponent<ExperimentSlot>().GetItem();
+
+    /// <summary>Sets a cell of a combination sheet's row, as a sheet with that cell would hold it.</summary>
+    private static void SetCell(int appisode, string combination, string column, string value)
+    {
+        var type = appisode == 1 ? typeof(ItemCombinations_1) : appisode == 2 ? typeof(ItemCombinations_2) : typeof(ItemCombinations_3);
+        var rows = (object[])type.GetField(appisode == 1 ? "data" : "_data", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+        var row = rows.Single(r => ((string)r.GetType().GetProperty("Combination").GetValue(r)).Trim() == combination);
+        row.GetType().GetProperty(column).SetValue(row, value);
+    }
+
     /// <summary>The placer keeps as many of its listed items as were collected; appisode 3 lists item 3 second.</summary>
     [Theory]
     [InlineData(1, 2)]
@@ -43,9 +54,11 @@ public class ExperimentTests : AppisodeTest
         Assert.False(Shown("Experiment.Retry"));
 
         var before = GameObject.Find("Item" + second).transform.position;
+        int order = GameObject.Find("Item" + second).GetComponent<SpriteRenderer>().sortingOrder;
         DragOnto("Item" + second, "Item1");
         Host.Run(0.5f);
         Assert.Equal(before, GameObject.Find("Item" + second).transform.position);
+        Assert.Equal(order, GameObject.Find("Item" + second).GetComponent<SpriteRenderer>().sortingOrder);
 
         StartExperiment();
         Assert.False(Shown("Experiment.StartDialogue"));
@@ -96,6 +109,43 @@ public class ExperimentTests : AppisodeTest
         Host.Run(1f);
         Assert.Equal(AppisodeScenes.Names(appisode)[AppisodeScenes.Success], SceneManager.GetActiveScene().name);
         Assert.Equal(1, PlayerPrefs.GetInt("restartExperiment"));
+    }
+
+    [Theory]
+    [InlineData(1)]
+    [InlineData(2)]
+    [InlineData(3)]
+    public void SlotsHoldTheItemsTheDestroyRuleLeavesAndARedirectKeepsTheOrderOfItsRow(int appisode)
+    {
+        OpenExperiment(appisode, 4);
+        StartExperiment();
+        SetCell(appisode, "1.2", "Destroy", "Destroy B");
+        SetCell(appisode, "1.2", "Description", "");
+        DragOnto("Item2", "Item1");
+        Host.Run(0.3f);
+        Assert.Null(GameObject.Find("Item2"));
+        Assert.Equal("Slot1", Item("Item5").Slot.name);
+        Assert.Equal(GameObject.Find("Item5"), InSlot("Slot1"));
+        Assert.Equal(GameObject.Find("Item1"), InSlot("Slot0"));
+
+        // "4.1" redirected to "2.3": item 4 takes 2's part, so Destroy A removes it.
+        SetCell(appisode, "4.1", "Description", ">2.3");
+        SetCell(appisode, "2.3", "Result", "6");
+        DragOnto("Item1", "Item4");
+        Host.Run(0.3f);
+        Assert.Null(GameObject.Find("Item4"));
+        Assert.Equal("Slot3", Item("Item6").Slot.name);
+        Assert.Equal(GameObject.Find("Item6"), InSlot("Slot3"));
+        Assert.Equal(GameObject.Find("Item1"), InSlot("Slot0"));
+
+        // Item 1 dropped on item 3 with "1.3" destroying A: item 1 goes, and its slot takes the new item.
+        SetCell(appisode, "1.3", "Result", "6");
+        SetCell(appisode, "1.3", "Destroy", "Destroy A");
+        DragOnto("Item1", "Item3");
+        Host.Run(0.3f);
+        Assert.Null(GameObject.Find("Item1"));
+        Assert.Equal("Item6", InSlot("Slot0").name);
+        Assert.Equal(GameObject.Find("Item3"), InSlot("Slot2"));
     }
 
     [Fact]

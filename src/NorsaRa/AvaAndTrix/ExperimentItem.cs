@@ -101,7 +101,8 @@ namespace NorsaRa.AvaAndTrix
         
         void OnMouseUp()
         {
-            if (!_draggable)
+            // A press that started no drag, such as one while the experiment is locked, drops nothing.
+            if (!_draggable || !_dragging)
             {
                 return;
             }

@@ -22,8 +22,10 @@ namespace NorsaRa.AvaAndTrix
         {
             if (_currentItem)
             {
-                // Snaps an item assigned in the inspector onto the slot when the scene starts.
+                // Snaps an item assigned in the inspector onto the slot when the scene starts, and
+                // hides the placeholder under it.
                 _currentItem.transform.position = transform.position;
+                Spriteren.enabled = false;
             }
         }
         

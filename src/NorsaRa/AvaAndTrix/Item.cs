@@ -66,6 +66,10 @@ namespace NorsaRa.AvaAndTrix {
         }
 
         void OnMouseUp() {
+            // A press ignored while the item tweens back started no drag, so its release does nothing.
+            if(!_dragging) {
+                return;
+            }
             _dragging = false;
 
             // If we are hovering over the inventory

@@ -54,7 +54,7 @@ namespace NorsaRa.AvaAndTrix
                 // A Description starting with '>' redirects to another row. For example, ">3.7"
                 // takes its Action, Result and Destroy rule from the row for items 3 and 7. Only
                 // one redirect is followed.
-                if (dataLine.Description[0] == '>')
+                if (dataLine.Description.Length > 0 && dataLine.Description[0] == '>')
                 {
                     var refCombination = dataLine.Description.Substring(1);
 
@@ -75,6 +75,11 @@ namespace NorsaRa.AvaAndTrix
                 var destroyRule = dataLine.Destroy;
 
                 var combinationA = int.Parse(dataLine.Combination.Split('.')[0]);
+                // A redirect to a row naming neither item keeps the order of the row that was found.
+                if (A.ItemNum != combinationA && B.ItemNum != combinationA)
+                {
+                    combinationA = int.Parse(GetDataLine(A.ItemNum, B.ItemNum).Combination.Split('.')[0]);
+                }
                 
                 // The sheet's "A" is the item whose number comes first in Combination, not
                 // necessarily the parameter A. The new-item branch below uses this pair.
@@ -177,10 +182,10 @@ namespace NorsaRa.AvaAndTrix
                         outObject.GetComponent<ExperimentItem>().Slot = itemGonnaDestroy.Slot;
                         outTransform = outObject.transform;
                         itemNotDestroy.Slot.SetItem(outObject);
-                        // A's slot receives the new object and B's slot the surviving item. Both
-                        // then tween to their slots over 0.2 s.
-                        A.Slot.SetItem(outObject);
-                        B.Slot.SetItem(itemNotDestroy.gameObject);
+                        // The destroyed item's slot receives the new object and the survivor keeps
+                        // its own. Both then tween to their slots over 0.2 s.
+                        itemGonnaDestroy.Slot.SetItem(outObject);
+                        itemNotDestroy.Slot.SetItem(itemNotDestroy.gameObject);
                         
                         itemNotDestroy.transform.DOMove(itemNotDestroy.Slot.transform.position, 0.2f);
                         outObject.transform.DOMove(outObject.GetComponent<ExperimentItem>().Slot.transform.position, 0.2f);
@@ -195,8 +200,8 @@ namespace NorsaRa.AvaAndTrix
                     else if (destroyRule == "Destroy B")
                     {
                         outObject.GetComponent<ExperimentItem>().Slot = itemNotDestroy.Slot;
-                        A.Slot.SetItem(outObject);
-                        B.Slot.SetItem(itemGonnaDestroy.gameObject);
+                        itemNotDestroy.Slot.SetItem(outObject);
+                        itemGonnaDestroy.Slot.SetItem(itemGonnaDestroy.gameObject);
                         
                         
                         itemGonnaDestroy.transform.DOMove(itemGonnaDestroy.Slot.transform.position, 0.2f);

@@ -89,7 +89,7 @@ namespace NorsaRa.AvaAndTrix
             if (data != null)
             {
                 // Is the description a reroute? Get the new line
-                if (data.Description[0] == '>')
+                if (data.Description.Length > 0 && data.Description[0] == '>')
                 {
                     // A description like ">3.7" redirects to the row for items 3 and 7. Only one
                     // redirect is followed.
@@ -113,6 +113,11 @@ namespace NorsaRa.AvaAndTrix
                 // The lookup matches either order. This maps the row's first number back to
                 // whichever argument carries it.
                 int aNum = int.Parse(data.Combination.Split('.')[0]);
+                // A redirect to a row naming neither item keeps the order of the row that was found.
+                if (A.ItemNum != aNum && B.ItemNum != aNum)
+                {
+                    aNum = int.Parse(GetDataLine(A.ItemNum, B.ItemNum).Combination.Split('.')[0]);
+                }
                 ExperimentItem firstItem = A.ItemNum == aNum ? A : B;
                 ExperimentItem secondItem = A.ItemNum == aNum ? B : A;
                 GameObject tempItem = null;
@@ -213,8 +218,8 @@ namespace NorsaRa.AvaAndTrix
                         // Only this case spawns the PNG sequence at the new item rather than at A.
                         spawnTransform = newItem.transform;
                         secondItem.Slot.SetItem(newItem);
-                        A.Slot.SetItem(newItem);
-                        B.Slot.SetItem(secondItem.gameObject);
+                        firstItem.Slot.SetItem(newItem);
+                        secondItem.Slot.SetItem(secondItem.gameObject);
                         secondItem.transform.DOMove(secondItem.Slot.transform.position, 0.2f);
                         newItem.transform.DOMove(newItem.GetComponent<ExperimentItem>().Slot.transform.position, 0.2f);
                         // tempItem is the surviving input, passed on to the PNG sequence.
@@ -228,8 +233,8 @@ namespace NorsaRa.AvaAndTrix
                     else if (destroyName == "Destroy B")
                     {
                         newItem.GetComponent<ExperimentItem>().Slot = secondItem.Slot;
-                        A.Slot.SetItem(newItem);
-                        B.Slot.SetItem(firstItem.gameObject);
+                        secondItem.Slot.SetItem(newItem);
+                        firstItem.Slot.SetItem(firstItem.gameObject);
                         firstItem.transform.DOMove(firstItem.Slot.transform.position, 0.2f);
                         newItem.transform.DOMove(newItem.GetComponent<ExperimentItem>().Slot.transform.position, 0.2f);
                         tempItem = firstItem.gameObject;

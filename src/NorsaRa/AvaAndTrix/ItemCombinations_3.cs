@@ -58,7 +58,7 @@ namespace NorsaRa.AvaAndTrix
             if (dataLine != null)
             {
                 //check if FROM
-                if (dataLine.Description[0] == '>')
+                if (dataLine.Description.Length > 0 && dataLine.Description[0] == '>')
                 {
                     var fromValue = dataLine.Description.Substring(1);
                     dataLine = GetDataLine(
@@ -76,6 +76,11 @@ namespace NorsaRa.AvaAndTrix
                 var destroy = dataLine.Destroy;
                 // find where which item is item A or is item B in the line
                 var containsItem1 = int.Parse(dataLine.Combination.Split('.')[0]);
+                // A redirect to a row naming neither item keeps the order of the row that was found.
+                if (A.ItemNum != containsItem1 && B.ItemNum != containsItem1)
+                {
+                    containsItem1 = int.Parse(GetDataLine(A.ItemNum, B.ItemNum).Combination.Split('.')[0]);
+                }
                 var foundItem = A.ItemNum == containsItem1 ? A : B;
                 var secondItem = (A.ItemNum == containsItem1) ? B : A;
                 GameObject otherItem = null;
@@ -176,8 +181,8 @@ namespace NorsaRa.AvaAndTrix
                         // These SetItem calls run in order, and a later call on the same slot
                         // overwrites an earlier one.
                         secondItem.Slot.SetItem(combinedItem);
-                        A.Slot.SetItem(combinedItem);
-                        B.Slot.SetItem(secondItem.gameObject);
+                        foundItem.Slot.SetItem(combinedItem);
+                        secondItem.Slot.SetItem(secondItem.gameObject);
                         
                         secondItem.transform.DOMove(secondItem.Slot.transform.position, 0.2f);
                         combinedItem.transform.DOMove(
@@ -191,8 +196,8 @@ namespace NorsaRa.AvaAndTrix
                     {
                         combinedItem.GetComponent<ExperimentItem>().Slot = secondItem.Slot;
 
-                        A.Slot.SetItem(combinedItem);
-                        B.Slot.SetItem(foundItem.gameObject);
+                        secondItem.Slot.SetItem(combinedItem);
+                        foundItem.Slot.SetItem(foundItem.gameObject);
                         
                         foundItem.transform.DOMove(foundItem.Slot.transform.position, 0.2f);
                         combinedItem.transform.DOMove(
