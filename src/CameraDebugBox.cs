@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class CameraDebugBox : MonoBehaviour
 {
-    [SerializeField] Aspectractions aspect = Aspectractions.fourthree;
+    [SerializeField] AspectRatios aspect = AspectRatios.fourthree;
     [SerializeField] Vector3 fourthree = new Vector3();
     [SerializeField] Vector3 sixteennine = new Vector3();
 
@@ -15,5 +15,5 @@ public class CameraDebugBox : MonoBehaviour
 		Gizmos.DrawWireCube(transform.position, sixteennine);
 	}
 
-    enum Aspectractions{fourthree, sixteennine}
+    enum AspectRatios{fourthree, sixteennine}
 }

@@ -7,8 +7,6 @@ public static class UniqueIdentifier
 {
   public static string UniqueKey()
   {
-    var result = SystemInfo.deviceUniqueIdentifier;
-
-    return result;
+    return SystemInfo.deviceUniqueIdentifier;
   }
 }

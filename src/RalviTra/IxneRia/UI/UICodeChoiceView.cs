@@ -49,12 +49,12 @@ namespace RalviTra.IxneRia.UI
 
     public void CodePressed()
     {
-      var view = UIManager.Instance.ShowView<UIEnterCodeView>();
+      UIManager.Instance.ShowView<UIEnterCodeView>();
     }
 
     public void QRPressed()
     {
-      var view = UIManager.Instance.ShowView<UIScanQRView>();
+      UIManager.Instance.ShowView<UIScanQRView>();
     }
   }
 }

@@ -32,7 +32,7 @@ namespace RalviTra.IxneRia.UI
     public void OnDestroy()
     {
       var episode = EpisodeManager.Instance.GetEpisode(_episodeId);
-      episode.DownloadDoneEvent -= EpisodeDownloading;
+      episode.DownloadDoneEvent -= EpisodeDownloadDone;
     }
 
     public void Awake()
@@ -55,15 +55,15 @@ namespace RalviTra.IxneRia.UI
 
       if(episode.State == Episode.EpisodeState.Downloading)
       {
-        episode.DownloadDoneEvent -= EpisodeDownloading;
-        episode.DownloadDoneEvent += EpisodeDownloading;
+        episode.DownloadDoneEvent -= EpisodeDownloadDone;
+        episode.DownloadDoneEvent += EpisodeDownloadDone;
       }
     }
 
     public void OnDisable()
     {
       var episode = EpisodeManager.Instance.GetEpisode(_episodeId);
-      episode.DownloadDoneEvent -= EpisodeDownloading;
+      episode.DownloadDoneEvent -= EpisodeDownloadDone;
     }
 
     public void InfoPressed()
@@ -76,14 +76,14 @@ namespace RalviTra.IxneRia.UI
     public void DownloadPressed()
     {
       var episode = EpisodeManager.Instance.GetEpisode(_episodeId);
-      episode.DownloadDoneEvent += EpisodeDownloading;
+      episode.DownloadDoneEvent += EpisodeDownloadDone;
       episode.Download();
       OnEnable();
     }
 
-    private void EpisodeDownloading(Episode sender, Episode.DownloadDoneArgs eventArgs)
+    private void EpisodeDownloadDone(Episode sender, Episode.DownloadDoneArgs eventArgs)
     {
-      sender.DownloadDoneEvent -= EpisodeDownloading;
+      sender.DownloadDoneEvent -= EpisodeDownloadDone;
       OnEnable();
       if(!eventArgs.Success)
       {

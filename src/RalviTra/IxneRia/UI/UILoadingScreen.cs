@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 namespace RalviTra.IxneRia.UI
 {
     /// <summary>
-    /// Shown by UIScanQRView while a scanned key is checked. It adds nothing to UIView.
+    /// Shown by UIEnterCodeView and UIScanQRView while a key is checked. It adds nothing to UIView.
     /// </summary>
     public class UILoadingScreen : UIView
     {

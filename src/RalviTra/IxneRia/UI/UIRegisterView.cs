@@ -103,10 +103,9 @@ namespace RalviTra.IxneRia.UI
             else
             {
                 JsonRegister json = new JsonRegister { firstname = _firstname.text, lastname = _lastname.text, email = _email.text, school = _school.text, optin = _optin.isOn };
-                string result = JsonUtility.ToJson(json);
                 // Saving under RegisterSaveKey makes UIEpisodeRegister skip this form from now on.
                 // The key is set whatever the outcome of the server call below.
-                PlayerPrefs.SetString(UIEpisodeRegister.RegisterSaveKey, result);
+                PlayerPrefs.SetString(UIEpisodeRegister.RegisterSaveKey, JsonUtility.ToJson(json));
 
                 _api.SaveFreeUser(json);
 

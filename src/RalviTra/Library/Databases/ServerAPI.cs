@@ -68,7 +68,7 @@ namespace RalviTra.Library.Databases
 
     #region Methods
 
-    public ServerRequest<Json<System.Collections.Generic.List<JsonEpisodeSave>>> EpisodeList(Action<Json<List<JsonEpisodeSave>>> callback = null)
+    public ServerRequest<Json<List<JsonEpisodeSave>>> EpisodeList(Action<Json<List<JsonEpisodeSave>>> callback = null)
     {
       var args = new Dictionary<string, string>();
 			args.Add("format", "json");

@@ -261,25 +261,25 @@ namespace RalviTra.Library.Net
 				return string.Empty;
 			}
 
-      var queryString = new StringBuilder();
+      var pathString = new StringBuilder();
 
       if (includeInitialSlash)
 			{
-				queryString.Append("/");
+				pathString.Append("/");
 			}
 
       foreach (var getArg in args)
       {
-        queryString.Append(EscapeUrl ? UnityEngine.WWW.EscapeURL(getArg.Value) : getArg.Value);
-        queryString.Append("/");
+        pathString.Append(EscapeUrl ? UnityEngine.WWW.EscapeURL(getArg.Value) : getArg.Value);
+        pathString.Append("/");
       }
 
-      queryString.Remove(queryString.Length - 1, 1);
+      pathString.Remove(pathString.Length - 1, 1);
 
-      queryString.Replace("%0d", string.Empty);
-      queryString.Replace("%0a", string.Empty);
+      pathString.Replace("%0d", string.Empty);
+      pathString.Replace("%0a", string.Empty);
 
-      return queryString.ToString();
+      return pathString.ToString();
     }
 
     public static string CreateMd5Hash(string input)
