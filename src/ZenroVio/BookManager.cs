@@ -33,7 +33,7 @@ namespace ZenroVio
 
         private bool Active = false;
 
-        private Coroutine Itertor;
+        private Coroutine Iterator;
         private UnityAction FadeOutAction;
 
         private bool fadedIn = false;
@@ -41,7 +41,7 @@ namespace ZenroVio
         private bool orbClicked = false;
         #endregion
 
-        #region Puplic functions
+        #region Public functions
 
         public void RegisterClickEvent(UnityEvent ev)
         {
@@ -63,7 +63,7 @@ namespace ZenroVio
 
             swiper.Deactivate();
             ClickedEvent.Invoke();
-            Itertor = StartCoroutine(BookIteration());
+            Iterator = StartCoroutine(BookIteration());
         }
 
         #endregion
@@ -184,8 +184,8 @@ namespace ZenroVio
 
             BookNav.Play("SlideOut");
 
-            if(Itertor != null)
-                StopCoroutine(Itertor);
+            if(Iterator != null)
+                StopCoroutine(Iterator);
             NavArrow.onClick.RemoveListener(FadeOutAction);
 
             ClickOrb.Stop();

@@ -31,12 +31,12 @@ namespace ZenroVio
                 takenLines.Add(lines[i]);
             }
 
-            List<List<string>> gridSquares = new List<List<string>>();
+            List<List<string>> gridRows = new List<List<string>>();
             foreach (string line in takenLines)
             {
-                Debug.Log("Line " + gridSquares.Count + " >>" + line);
+                Debug.Log("Line " + gridRows.Count + " >>" + line);
                 string remainingLine = line;
-                List<string> gridSquare = new List<string>();
+                List<string> gridRow = new List<string>();
                 while (remainingLine.Length != 0)
                 {
                     //Quotes (amount not regulated)
@@ -46,10 +46,10 @@ namespace ZenroVio
                         // character.
                         remainingLine = remainingLine.Remove(0, 1);
                         //Until the associated closing is found, split in what the substring going until that closing tag
-                        gridSquare.Add(remainingLine.Substring(0, remainingLine.IndexOf('"')));
+                        gridRow.Add(remainingLine.Substring(0, remainingLine.IndexOf('"')));
                         //Remove the string until the closing tag, and first comma (none after the last field)
                         remainingLine = remainingLine.Remove(0, System.Math.Min(remainingLine.IndexOf('"') + 2, remainingLine.Length));
-                        Debug.Log("Grid square filled with quotes, " + gridSquare[gridSquare.Count - 1]);
+                        Debug.Log("Grid square filled with quotes, " + gridRow[gridRow.Count - 1]);
                     }
                     //No Quotes
                     else
@@ -59,30 +59,30 @@ namespace ZenroVio
                         {
                             // An empty field between two commas becomes an empty string, which
                             // keeps the column positions.
-                            gridSquare.Add(remainingLine.Substring(0, remainingLine.IndexOf(',')));
+                            gridRow.Add(remainingLine.Substring(0, remainingLine.IndexOf(',')));
                             remainingLine = remainingLine.Remove(0, remainingLine.IndexOf(',') + 1);
                         }
                         //end of line
                         else
                         {
-                            gridSquare.Add(remainingLine);
+                            gridRow.Add(remainingLine);
                             remainingLine = string.Empty;
                         }
-                        Debug.Log("Grid square filled without quotes, " + gridSquare[gridSquare.Count - 1]);
+                        Debug.Log("Grid square filled without quotes, " + gridRow[gridRow.Count - 1]);
                     }
                 }
-                gridSquares.Add(gridSquare);
+                gridRows.Add(gridRow);
             }
 
             Output.ScriptLines = new List<ScriptLine>();
-            foreach (List<string> gridSquare in gridSquares)
+            foreach (List<string> gridRow in gridRows)
             {
                 ScriptLine newLine = new ScriptLine();
                 // Columns 0 and 1 are ignored. Column 2 is parsed with the current culture's
                 // number format, and column 3 must match a ScriptActor name exactly.
-                newLine.Timestamp = float.Parse(gridSquare[2]);
-                newLine.Actor = (ScriptLine.ScriptActor)System.Enum.Parse(typeof(ScriptLine.ScriptActor), gridSquare[3]);
-                newLine.Line = gridSquare[4];
+                newLine.Timestamp = float.Parse(gridRow[2]);
+                newLine.Actor = (ScriptLine.ScriptActor)System.Enum.Parse(typeof(ScriptLine.ScriptActor), gridRow[3]);
+                newLine.Line = gridRow[4];
                 Output.ScriptLines.Add(newLine);
             }
         }

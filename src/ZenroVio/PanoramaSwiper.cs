@@ -77,7 +77,7 @@ namespace ZenroVio
             this.isDown = true;
             // Resetting the last position makes the first frame's delta zero. Setting the timer to
             // 0 stops any coasting.
-            this.LastSwipePosition = GetPntrPos();
+            this.LastSwipePosition = GetPointerPosition();
             this.FalloffTimer = 0;
         }
         public void OnUp()
@@ -107,8 +107,8 @@ namespace ZenroVio
             {
                 // The delta is a fraction of screen width, so speed does not depend on resolution.
                 // For example, 192 px on a 1920 px screen moves 0.1 times SwipeSpeed.
-                float change = (GetPntrPos().x - this.LastSwipePosition.x) / Screen.width;
-                this.LastSwipePosition = GetPntrPos();
+                float change = (GetPointerPosition().x - this.LastSwipePosition.x) / Screen.width;
+                this.LastSwipePosition = GetPointerPosition();
                 this.FalloffLastMove = change * this.SwipeSpeed;
                 float x = this.CameraTransform.position.x;
                 x = Mathf.Clamp(x + this.FalloffLastMove, this.LeftMost.position.x + this.HalfCameraWidth, this.RightMost.position.x - this.HalfCameraWidth);
@@ -146,7 +146,7 @@ namespace ZenroVio
         /// <summary>
         /// Uses the first touch on touch devices and the mouse otherwise.
         /// </summary>
-        private Vector2 GetPntrPos()
+        private Vector2 GetPointerPosition()
         {
             if (Input.touchCount > 0)
             {

@@ -9,19 +9,19 @@ namespace ZenroVio
         [SerializeField] private float WaitTime = 5;
         [SerializeField] private AudioSource begintune;
 
-        private Coroutine sceneItertor;
+        private Coroutine sceneIterator;
 
         #region UnityCalls
 
         void Start()
         {
-            sceneItertor = StartCoroutine(SceneIteration());
+            sceneIterator = StartCoroutine(SceneIteration());
         }
 
         void OnDestroy()
         {
-            if (sceneItertor != null)
-                StopCoroutine(sceneItertor);
+            if (sceneIterator != null)
+                StopCoroutine(sceneIterator);
         }
         #endregion
 
@@ -39,8 +39,7 @@ namespace ZenroVio
                 timer += Time.deltaTime;
                 if (timer > WaitTime - 1)
                 {
-                    float target = 1 - ((timer - (WaitTime - 1)) / 1.0f);
-                    begintune.volume = target;
+                    begintune.volume = 1 - ((timer - (WaitTime - 1)) / 1.0f);
                 }
                 yield return null;
             }

@@ -51,7 +51,7 @@ namespace ZenroVio
 
         private UnityEvent VOCompleteEvent;
 
-        private Coroutine sceneItertor;
+        private Coroutine sceneIterator;
 
         private bool donderUIClicked;
         private bool donderOrbClicked;
@@ -59,7 +59,7 @@ namespace ZenroVio
 
         private void Start()
         {
-            this.sceneItertor = StartCoroutine(SceneIteration());
+            this.sceneIterator = StartCoroutine(SceneIteration());
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace ZenroVio
             {
                 this.DonderAnimator.Play("empty");
             }
-            StopCoroutine(sceneItertor);
+            StopCoroutine(sceneIterator);
             DonderSpeaker.current.SetShh(false);
         }
 

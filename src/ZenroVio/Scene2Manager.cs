@@ -38,7 +38,7 @@ namespace ZenroVio
 
         private UnityEvent VOCompleteEvent;
 
-        private Coroutine sceneItertor;
+        private Coroutine sceneIterator;
 
         private bool bird1OrbClicked;
         private bool bird2OrbClicked;
@@ -48,7 +48,7 @@ namespace ZenroVio
 
         private void Start()
         {
-            this.sceneItertor = StartCoroutine(SceneIteration());
+            this.sceneIterator = StartCoroutine(SceneIteration());
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace ZenroVio
         /// </summary>
         private void OnDisable()
         {
-            StopCoroutine(sceneItertor);
+            StopCoroutine(sceneIterator);
             DonderSpeaker.current.SetShh(false); 
         }
 

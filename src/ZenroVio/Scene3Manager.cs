@@ -90,7 +90,7 @@ namespace ZenroVio
         private int VOCompleteNum;
 
         //Book and item events
-        private Coroutine sceneItertor;
+        private Coroutine sceneIterator;
 
         private UnityEvent VOCompleteEvent;
         private UnityEvent SwipedEvent;
@@ -114,18 +114,18 @@ namespace ZenroVio
         private void Start()
         {
             // The handle is kept so OnDisable can stop the sequence.
-            sceneItertor = StartCoroutine(SceneIteration());
+            sceneIterator = StartCoroutine(SceneIteration());
         }
 
         private void OnDisable()
         {
             // Shh is cleared so the narrator is not left silenced if the scene is left
             // mid-dialogue.
-            StopCoroutine(sceneItertor);
+            StopCoroutine(sceneIterator);
             DonderSpeaker.current.SetShh(false);
         }
 
-        private System.Collections.IEnumerator SceneIteration()
+        private IEnumerator SceneIteration()
         {
             // Only the first orb is clickable at the start. The bird and book orbs stay off until
             // their step.
@@ -354,12 +354,12 @@ namespace ZenroVio
             BalloonCollectedEvent = new UnityEvent();
             BalloonCollectedEvent.AddListener(BalloonCollected);
 
-            GlidersCollectedEvent = new UnityEvent();
-            GlidersCollectedEvent.AddListener(WiresCollected);
-
             WiresCollectedEvent = new UnityEvent();
-            WiresCollectedEvent.AddListener(GlidersCollected);
-            Collector.RegisterCollectionEvents(BalloonCollectedEvent, GlidersCollectedEvent, WiresCollectedEvent);
+            WiresCollectedEvent.AddListener(WiresCollected);
+
+            GlidersCollectedEvent = new UnityEvent();
+            GlidersCollectedEvent.AddListener(GlidersCollected);
+            Collector.RegisterCollectionEvents(BalloonCollectedEvent, WiresCollectedEvent, GlidersCollectedEvent);
 
 
             while (!allitemscollected)

@@ -30,7 +30,7 @@ namespace ZenroVio
         [Header("Donder")]
         [SerializeField] private List<DonderScript> DonderSlotsRemarks = new List<DonderScript>();
 
-        private Coroutine sceneItertor;
+        private Coroutine sceneIterator;
         private bool goClicked;
 
         private int VOCompleteNum;
@@ -44,16 +44,16 @@ namespace ZenroVio
         {
             // StartCoroutine runs the sequence up to its first yield before the two objects below
             // are activated.
-            sceneItertor = StartCoroutine(SceneIteration());
+            sceneIterator = StartCoroutine(SceneIteration());
             feedback.SetActive(true);
             result.SetActive(true);
         }
 
         private void OnDisable()
         {
-            if (sceneItertor != null)
+            if (sceneIterator != null)
             {
-                StopCoroutine(sceneItertor);
+                StopCoroutine(sceneIterator);
             }
             DonderSpeaker.current.DonderCompleteEvent.RemoveListener(SwapDonderUILine);
             DonderSpeaker.current.SetShh(false);
@@ -66,7 +66,7 @@ namespace ZenroVio
             PlayerPrefs.SetInt("replay", 1);
         }
 
-        private System.Collections.IEnumerator SceneIteration()
+        private IEnumerator SceneIteration()
         {
             bool replay = PlayerPrefs.GetInt("replay") == 1;
             PlayerPrefs.SetInt("replay", 0);

@@ -1,4 +1,3 @@
-using ZenroVio;
 using System.Collections.Generic;
 using UnityEngine;
 
