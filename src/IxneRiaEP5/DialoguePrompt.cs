@@ -89,8 +89,7 @@ namespace IxneRiaEP5
             }
 
             //set text
-            string newtext = text.Replace("$", System.Environment.NewLine);
-            TextField.text = newtext;
+            TextField.text = text.Replace("$", System.Environment.NewLine);
 
             //set position
             Panel.position = actor.transform.position;

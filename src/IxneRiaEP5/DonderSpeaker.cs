@@ -180,7 +180,7 @@ namespace IxneRiaEP5
         {
             // Cuts off any playing voice. InstantPlayLine also stops the routine that a click or
             // an earlier line started, and Stop ends this one.
-            VOSource.Stop(); // stop old snlop
+            VOSource.Stop();
             playing = true;
             playingRoutine = StartCoroutine(InstantPlayLine(line));
         }

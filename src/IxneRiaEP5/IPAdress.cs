@@ -27,7 +27,7 @@ using UnityEngine.Events;
         /// Key order must match Nrs: a key's index here picks its sound group, so Nrs needs one
         /// entry per key, 11 in all.
         /// </summary>
-        private List<string> nrs = new() { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "." };
+        private List<string> keys = new() { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "." };
 
         private string input = string.Empty;
         private bool blinky = true;
@@ -44,7 +44,7 @@ using UnityEngine.Events;
             blinky = false;
             // c must be one of the keys above; any other string gives index -1 and the lookup
             // throws.
-            Audio.PlayOneShot(Nrs[nrs.IndexOf(c)].Random());
+            Audio.PlayOneShot(Nrs[keys.IndexOf(c)].Random());
         }
 
         public void Enter()

@@ -10,18 +10,18 @@ using DG.Tweening;
     {
 
         [SerializeField] private AudioSource begintune;
-        private Coroutine sceneItertor;
+        private Coroutine sceneIterator;
         [SerializeField] private float WaitTime = 5f;
 
         private void Start()
         {
-            sceneItertor = StartCoroutine(SceneIteration());
+            sceneIterator = StartCoroutine(SceneIteration());
         }
 
         private void OnDestroy()
         {
-            if (sceneItertor is not null)
-                StopCoroutine(sceneItertor);
+            if (sceneIterator is not null)
+                StopCoroutine(sceneIterator);
         }
 
         /// <summary>
@@ -38,8 +38,7 @@ using DG.Tweening;
                 {
                     // Linear ramp from 1 to 0 across the last second; with WaitTime 5, a timer of
                     // 4.5 gives volume 0.5.
-                    float vol = 1f - ((timer - (WaitTime - 1)) / 1);
-                    begintune.volume = vol;
+                    begintune.volume = 1f - ((timer - (WaitTime - 1)) / 1);
                 }
                 yield return null;
             }
