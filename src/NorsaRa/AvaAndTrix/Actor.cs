@@ -63,7 +63,7 @@ namespace NorsaRa.AvaAndTrix
         /// <summary>
         /// Loading any scene drops a pending click request and its highlight.
         /// </summary>
-        private void SceneLoaded(Scene arg0, LoadSceneMode loadSceneMode)
+        private void SceneLoaded(Scene loadedScene, LoadSceneMode loadSceneMode)
         {
             _awaitingInput = false;
             if (_inputParticleInstance)

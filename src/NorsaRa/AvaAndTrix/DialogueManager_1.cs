@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using NorsaRa.AvaAndTrix;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.SceneManagement;

@@ -53,7 +53,7 @@ namespace NorsaRa.AvaAndTrix {
 		}
 
 
-		private void SceneLoaded(Scene arg0, LoadSceneMode loadSceneMode) {
+		private void SceneLoaded(Scene loadedScene, LoadSceneMode loadSceneMode) {
 
 			// A suspension carries over a scene load unless "restartExperiment" is 0.
 			if (PlayerPrefs.GetInt("restartExperiment") == 0)

@@ -3,9 +3,6 @@ using System.Linq;
 
 using DG.Tweening;
 
-using NorsaRa;
-using NorsaRa.AvaAndTrix;
-
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;

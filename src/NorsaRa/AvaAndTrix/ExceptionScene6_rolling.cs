@@ -1,24 +1,18 @@
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace NorsaRa.AvaAndTrix
 {
     public class ExceptionScene6_rolling : MonoBehaviour
     {
-        [FormerlySerializedAs("_leftArm")]
         [SerializeField]
         private Transform _leftArm;
-        [FormerlySerializedAs("_rightArm")]
         [SerializeField]
         private Transform _rightArm;
-        [FormerlySerializedAs("_startValue")]
         [SerializeField]
         private Vector3 _startValue;
-        [FormerlySerializedAs("_endValue")]
         [SerializeField]
         private Vector3 _endValue;
-        [FormerlySerializedAs("_animationDuration")]
         [SerializeField]
         private float _animationDuration;
 

@@ -39,16 +39,15 @@ namespace NorsaRa.AvaAndTrix
             if (Physics.Raycast(transform.position, Vector3.forward, out hit, 100))
             {
                 ExperimentSlot slot = hit.collider.gameObject.GetComponent<ExperimentSlot>();
-                ExperimentSlot possibleSlot = slot;
-                if (slot != null && possibleSlot.GetItem() == null)
+                if (slot != null && slot.GetItem() == null)
                 {
                     if (Slot != null)
                     {
                         Slot.SetItem(null);
                     }
                     
-                    Slot = possibleSlot;
-                    possibleSlot.SetItem(gameObject);
+                    Slot = slot;
+                    slot.SetItem(gameObject);
                     
                     transform.DOMove(Slot.transform.position, 0.1f);
                     GetComponent<SpriteRenderer>().sortingOrder = Slot.sortingOrder;
@@ -138,13 +137,12 @@ namespace NorsaRa.AvaAndTrix
                 }
                 
                 ExperimentSlot slot = hit.collider.gameObject.GetComponent<ExperimentSlot>();
-                ExperimentSlot possibleSlot = slot;
                 // An occupied slot is refused, so the drop falls through to the return-home path.
-                if (slot != null && possibleSlot.GetItem() == null)
+                if (slot != null && slot.GetItem() == null)
                 {
                     Slot.SetItem(null);
-                    Slot = possibleSlot;
-                    possibleSlot.SetItem(gameObject);
+                    Slot = slot;
+                    slot.SetItem(gameObject);
                     
                     transform.DOMove(Slot.transform.position, 0.1f);
                     GetComponent<SpriteRenderer>().sortingOrder = Slot.sortingOrder;

@@ -12,10 +12,10 @@ namespace NorsaRa.AvaAndTrix
         public int sortingOrder;
         [FormerlySerializedAs("CurrentItem")] [SerializeField] private GameObject _currentItem;
     
-        private SpriteRenderer Spriteren;
+        private SpriteRenderer _spriteRenderer;
         void Awake()
         {
-            Spriteren = GetComponent<SpriteRenderer>();
+            _spriteRenderer = GetComponent<SpriteRenderer>();
         }
         
         void Start()
@@ -25,7 +25,7 @@ namespace NorsaRa.AvaAndTrix
                 // Snaps an item assigned in the inspector onto the slot when the scene starts, and
                 // hides the placeholder under it.
                 _currentItem.transform.position = transform.position;
-                Spriteren.enabled = false;
+                _spriteRenderer.enabled = false;
             }
         }
         
@@ -38,14 +38,14 @@ namespace NorsaRa.AvaAndTrix
         public void SetItem(GameObject item)
         {
             _currentItem = item;
-            Spriteren.enabled = _currentItem == null;
+            _spriteRenderer.enabled = _currentItem == null;
         }
         
         public void SetShadow(bool show)
         {
             // This sets the sprite directly. The next SetItem call sets it again based on whether
             // the slot is empty.
-            Spriteren.enabled = show;
+            _spriteRenderer.enabled = show;
         }
         
         public GameObject GetItem()

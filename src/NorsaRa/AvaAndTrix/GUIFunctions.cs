@@ -346,7 +346,7 @@ namespace NorsaRa.AvaAndTrix {
         public void UpdateLine() {
             // Each unlock adds one segment. With 5 location icons, that is 1/4 = 0.25 per call, so
             // the line is full after 4 unlocks.
-            _solidLine.fillAmount += (float)(1.0f / (_locationIcons.Count - 1));
+            _solidLine.fillAmount += 1.0f / (_locationIcons.Count - 1);
         }
 
         /// <summary>

@@ -83,8 +83,8 @@ namespace NorsaRa.AvaAndTrix
                 
                 // The sheet's "A" is the item whose number comes first in Combination, not
                 // necessarily the parameter A. The new-item branch below uses this pair.
-                ExperimentItem itemGonnaDestroy = A.ItemNum == combinationA ? A : B;
-                ExperimentItem itemNotDestroy = A.ItemNum == combinationA ? B : A;
+                ExperimentItem firstItem = A.ItemNum == combinationA ? A : B;
+                ExperimentItem secondItem = A.ItemNum == combinationA ? B : A;
 
                 GameObject otherItem = null;
 
@@ -123,15 +123,15 @@ namespace NorsaRa.AvaAndTrix
                     else
                     {
 
-                        var itemFromDictionary = Instance.GetItemFromDirectory(int.Parse(resultArray[0]));
-                        if (itemFromDictionary == null)
+                        var itemFromDirectory = Instance.GetItemFromDirectory(int.Parse(resultArray[0]));
+                        if (itemFromDirectory == null)
                         {
                             Debug.LogError(
                                 "Target combination item not found in the directory. " + resultArray[0]);
                             return;
                         }
 
-                        outObject = Instantiate(itemFromDictionary, A.transform.position, A.transform.rotation);
+                        outObject = Instantiate(itemFromDirectory, A.transform.position, A.transform.rotation);
                         outObject.transform.parent = A.transform.parent;
                     }
 
@@ -157,15 +157,15 @@ namespace NorsaRa.AvaAndTrix
                     var itemNum = int.Parse(new string(resultArray[0].Where(c => char.IsDigit(c)).ToArray()));
                     Debug.Log($"Combine into item {itemNum}");
 
-                    var itemFromDictionary = Instance.GetItemFromDirectory(itemNum);
-                    if (itemFromDictionary == null)
+                    var itemFromDirectory = Instance.GetItemFromDirectory(itemNum);
+                    if (itemFromDirectory == null)
                     {
                         Debug.LogError(
                             "Target combination item not found in the directory. " + itemNum);
                         return;
                     }
 
-                    outObject = Instantiate(itemFromDictionary, A.transform.position, A.transform.rotation);
+                    outObject = Instantiate(itemFromDirectory, A.transform.position, A.transform.rotation);
                     outObject.transform.parent = A.transform.parent;
                     
                     if (destroyRule == "Destroy Both")
@@ -179,37 +179,37 @@ namespace NorsaRa.AvaAndTrix
                     }
                     else if (destroyRule == "Destroy A")
                     {
-                        outObject.GetComponent<ExperimentItem>().Slot = itemGonnaDestroy.Slot;
+                        outObject.GetComponent<ExperimentItem>().Slot = firstItem.Slot;
                         outTransform = outObject.transform;
-                        itemNotDestroy.Slot.SetItem(outObject);
+                        secondItem.Slot.SetItem(outObject);
                         // The destroyed item's slot receives the new object and the survivor keeps
                         // its own. Both then tween to their slots over 0.2 s.
-                        itemGonnaDestroy.Slot.SetItem(outObject);
-                        itemNotDestroy.Slot.SetItem(itemNotDestroy.gameObject);
+                        firstItem.Slot.SetItem(outObject);
+                        secondItem.Slot.SetItem(secondItem.gameObject);
                         
-                        itemNotDestroy.transform.DOMove(itemNotDestroy.Slot.transform.position, 0.2f);
+                        secondItem.transform.DOMove(secondItem.Slot.transform.position, 0.2f);
                         outObject.transform.DOMove(outObject.GetComponent<ExperimentItem>().Slot.transform.position, 0.2f);
 
-                        otherItem = itemNotDestroy.gameObject;
+                        otherItem = secondItem.gameObject;
                         
                         // Unity destroys at the end of the frame, so references to this object
                         // still resolve for the rest of this call.
-                        Destroy(itemGonnaDestroy.gameObject);
+                        Destroy(firstItem.gameObject);
                         Debug.Log($"Destroying A, otheritem: {otherItem.name}");
                     }
                     else if (destroyRule == "Destroy B")
                     {
-                        outObject.GetComponent<ExperimentItem>().Slot = itemNotDestroy.Slot;
-                        itemNotDestroy.Slot.SetItem(outObject);
-                        itemGonnaDestroy.Slot.SetItem(itemGonnaDestroy.gameObject);
+                        outObject.GetComponent<ExperimentItem>().Slot = secondItem.Slot;
+                        secondItem.Slot.SetItem(outObject);
+                        firstItem.Slot.SetItem(firstItem.gameObject);
                         
                         
-                        itemGonnaDestroy.transform.DOMove(itemGonnaDestroy.Slot.transform.position, 0.2f);
+                        firstItem.transform.DOMove(firstItem.Slot.transform.position, 0.2f);
                         outObject.transform.DOMove(outObject.GetComponent<ExperimentItem>().Slot.transform.position, 0.2f);
 
-                        otherItem = itemGonnaDestroy.gameObject;
+                        otherItem = firstItem.gameObject;
 
-                        Destroy(itemNotDestroy.gameObject);
+                        Destroy(secondItem.gameObject);
                         Debug.Log($"Destroying B, otheritem: {otherItem.name}");
                     }
                 }
@@ -217,8 +217,8 @@ namespace NorsaRa.AvaAndTrix
                 if (hasSequence)
                 {
                     Debug.Log($"png loading scene: {Instance._sceneToLoad}");
-                    var sequenceFromDic = Instance.GetSequenceFromDirectory(dataLine.Combination);
-                    if (sequenceFromDic)
+                    var sequenceFromDirectory = Instance.GetSequenceFromDirectory(dataLine.Combination);
+                    if (sequenceFromDirectory)
                     {
                         var obj = Instantiate(Instance.GetSequenceFromDirectory(dataLine.Combination), outTransform.position,
                             outTransform.rotation);
@@ -309,11 +309,11 @@ namespace NorsaRa.AvaAndTrix
         /// <summary>
         /// Sequences are matched by name against the row's Combination string, for example "3.7".
         /// </summary>
-        private GameObject GetSequenceFromDirectory(string itemnum)
+        private GameObject GetSequenceFromDirectory(string combination)
         {
             foreach (var item in _PNGSeqDirectory)
             {
-                if (item.SequenceName == itemnum)
+                if (item.SequenceName == combination)
                 {
                     return item.gameObject;
                 }

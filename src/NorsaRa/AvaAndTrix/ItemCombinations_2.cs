@@ -348,11 +348,11 @@ namespace NorsaRa.AvaAndTrix
         /// <summary>
         /// Returns the PNG sequence with the given name in the editor sequence directory.
         /// </summary>
-        private GameObject GetSequenceFromDirectory(string itemnum)
+        private GameObject GetSequenceFromDirectory(string combination)
         {
             foreach (PNGSequence node in _PNGSeqDirectory)
             {
-                if (node.SequenceName == itemnum)
+                if (node.SequenceName == combination)
                 {
                     return node.gameObject;
                 }

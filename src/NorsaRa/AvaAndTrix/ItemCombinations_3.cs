@@ -70,7 +70,7 @@ namespace NorsaRa.AvaAndTrix
                 var lineAction = dataLine.Action.ToLower();
                 var playPNGSequence = lineAction == "png sequence";
                 
-                var spawnPos = A.transform;
+                var spawnTransform = A.transform;
                 var result = dataLine.Result.ToLower();
                 var resultCommands = result.Split(' ');
                 var destroy = dataLine.Destroy;
@@ -81,7 +81,7 @@ namespace NorsaRa.AvaAndTrix
                 {
                     containsItem1 = int.Parse(GetDataLine(A.ItemNum, B.ItemNum).Combination.Split('.')[0]);
                 }
-                var foundItem = A.ItemNum == containsItem1 ? A : B;
+                var firstItem = A.ItemNum == containsItem1 ? A : B;
                 var secondItem = (A.ItemNum == containsItem1) ? B : A;
                 GameObject otherItem = null;
                 
@@ -175,13 +175,13 @@ namespace NorsaRa.AvaAndTrix
                     }
                     else if(destroy == "Destroy A")
                     {
-                        combinedItem.GetComponent<ExperimentItem>().Slot = foundItem.Slot;
-                        spawnPos = combinedItem.transform;
+                        combinedItem.GetComponent<ExperimentItem>().Slot = firstItem.Slot;
+                        spawnTransform = combinedItem.transform;
                 
                         // These SetItem calls run in order, and a later call on the same slot
                         // overwrites an earlier one.
                         secondItem.Slot.SetItem(combinedItem);
-                        foundItem.Slot.SetItem(combinedItem);
+                        firstItem.Slot.SetItem(combinedItem);
                         secondItem.Slot.SetItem(secondItem.gameObject);
                         
                         secondItem.transform.DOMove(secondItem.Slot.transform.position, 0.2f);
@@ -189,7 +189,7 @@ namespace NorsaRa.AvaAndTrix
                             combinedItem.GetComponent<ExperimentItem>().Slot.transform.position, 0.2f);
                         
                         otherItem = secondItem.gameObject;
-                        Destroy(foundItem.gameObject);
+                        Destroy(firstItem.gameObject);
                         Debug.Log("Destroying A, otheritem: " + otherItem.name);
                     }
                     else if (destroy == "Destroy B")
@@ -197,13 +197,13 @@ namespace NorsaRa.AvaAndTrix
                         combinedItem.GetComponent<ExperimentItem>().Slot = secondItem.Slot;
 
                         secondItem.Slot.SetItem(combinedItem);
-                        foundItem.Slot.SetItem(foundItem.gameObject);
+                        firstItem.Slot.SetItem(firstItem.gameObject);
                         
-                        foundItem.transform.DOMove(foundItem.Slot.transform.position, 0.2f);
+                        firstItem.transform.DOMove(firstItem.Slot.transform.position, 0.2f);
                         combinedItem.transform.DOMove(
                         	combinedItem.GetComponent<ExperimentItem>().Slot.transform.position, 0.2f);
                         
-                        otherItem = foundItem.gameObject;
+                        otherItem = firstItem.gameObject;
                         Destroy(secondItem.gameObject);
                         Debug.Log("Destroying B("+secondItem.name+"), otheritem: " + otherItem.name);
                     }
@@ -218,7 +218,7 @@ namespace NorsaRa.AvaAndTrix
                     GameObject sequence = Instance.GetSequenceFromDirectory(dataLine.Combination);
                     if(sequence)
                     {
-                        var sequenceObj = Instantiate(Instance.GetSequenceFromDirectory(dataLine.Combination), spawnPos.position, spawnPos.rotation);
+                        var sequenceObj = Instantiate(Instance.GetSequenceFromDirectory(dataLine.Combination), spawnTransform.position, spawnTransform.rotation);
                         sequenceObj.GetComponent<PNGSequence>().Play(combinedItem == null ? A.gameObject : combinedItem, Instance._sceneToLoad, otherItem);
                     }
                 }
@@ -295,11 +295,11 @@ namespace NorsaRa.AvaAndTrix
         /// SequenceName is compared with a Combination string such as "4.9", not with an item
         /// number.
         /// </summary>
-        private GameObject GetSequenceFromDirectory(string itemnum)
+        private GameObject GetSequenceFromDirectory(string combination)
         {
             foreach(var item in _PNGSeqDirectory)
             {
-                if(item.SequenceName == itemnum)
+                if(item.SequenceName == combination)
                 {
                     return item.gameObject;
                 }

@@ -4,8 +4,6 @@ using UnityEngine.SceneManagement;
 using RalviTra.IxneRia.UI;
 using UnityEngine.EventSystems;
 
-using NorsaRa.AvaAndTrix;
-
 namespace NorsaRa.AvaAndTrix {
     public class QuitPanel : MonoBehaviour {
         [FormerlySerializedAs("panel")]

@@ -83,9 +83,7 @@ namespace NorsaRa.AvaAndTrix
         /// </summary>
         public int GetFirstScene()
         {
-            var XMLName = _XMLNames[0];
-
-            return int.Parse(XMLName);
+            return int.Parse(_XMLNames[0]);
         }
 
         /// <summary>
@@ -93,23 +91,17 @@ namespace NorsaRa.AvaAndTrix
         /// </summary>
         public int GetLastScene()
         {
-            var XMLName = _XMLNames[_XMLNames.Count - 1];
-
-            return int.Parse(XMLName);
+            return int.Parse(_XMLNames[_XMLNames.Count - 1]);
         }
 
         public string GetFirstSceneName()
         {
-            var unityName = _unityNames[0];
-
-            return unityName;
+            return _unityNames[0];
         }
 
         public string GetLastSceneName()
         {
-            var unityName = _unityNames[_unityNames.Count - 1];
-
-            return unityName;
+            return _unityNames[_unityNames.Count - 1];
         }
     }
 }

@@ -39,10 +39,9 @@ namespace NorsaRa.AvaAndTrix
         /// </summary>
         public int GetSceneNum()
         {
-            var currentSceneXMl = SceneDB.TranslateFromUnityToXML(SceneManager.GetActiveScene().name);
-            var result = int.Parse(currentSceneXMl);
+            var currentSceneXml = SceneDB.TranslateFromUnityToXML(SceneManager.GetActiveScene().name);
 
-            return result;
+            return int.Parse(currentSceneXml);
         }
     }
 }
