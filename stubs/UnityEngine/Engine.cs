@@ -126,7 +126,7 @@ namespace UnityEngine
         {
             if (!c.enabledCalled) return;
             c.enabledCalled = false;
-            if (c is MonoBehaviour mb)
+            if (c is MonoBehaviour)
             {
                 Call(c, "OnDisable");
             }
@@ -279,15 +279,15 @@ namespace UnityEngine
                     if (co.stack.Count == 0) co.done = true;
                     continue;
                 }
-                var y = top.Current;
-                if (y is IEnumerator nested)
+                var yielded = top.Current;
+                if (yielded is IEnumerator nested)
                 {
                     co.stack.Push(nested);
                     continue;
                 }
-                co.waitingFor = y;
-                if (y is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
-                if (y is Coroutine other && other.done) continue;
+                co.waitingFor = yielded;
+                if (yielded is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
+                if (yielded is Coroutine other && other.done) continue;
                 return;
             }
         }
